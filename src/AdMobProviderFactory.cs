@@ -1,0 +1,7 @@
+public static class AdMobProviderFactory
+{
+    public static IAdsServiceProvider CreateInstance()
+    {
+        return new AdMobProviderEmpty();
+    }
+}
