@@ -1,6 +1,19 @@
 using System;
 
 
+// The definitions the game loads at start (MainApp.LoadDefinitions and InitModel).
+public static class Definitions {
+
+    public static DefinitionConfig Config;
+    public static DefinitionCharacter Character;
+    public static DefinitionPlayer Player;
+    public static DefinitionStages Stages;
+    public static DefinitionEvents Events;
+    public static DefinitionEventCharacters EventCharacters;
+    public static DefinitionLocalizations Localizations;
+}
+
+
 [Serializable]
 public struct StructLocalization
 {

@@ -243,7 +243,7 @@ internal class GameData : IGameData
 	{ 
 		set 
 		{ 
-			ProgressData.TimeOffset = 0; 
+			ProgressData.TimeOffset = value; 
 		} 
 	}
 

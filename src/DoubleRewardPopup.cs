@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using ExternalServices;
 
 public class DoubleRewardPopup : PopupBehaviour
 {
@@ -18,7 +17,7 @@ public class DoubleRewardPopup : PopupBehaviour
 
     private void ConfirmWithReward()
     {
-        AdsService.OnRewardedLoadedChangedEvent -= VideoLoaded;
+        ExternalServices.AdsService.OnRewardedLoadedChangedEvent -= VideoLoaded;
         WasVideoClicked = false;
         ViewModel.AnimateCoins(transform.Find("Middle/Image").position);
 
@@ -32,7 +31,7 @@ public class DoubleRewardPopup : PopupBehaviour
 
     private void ConfirmWithoutReward()
     {
-        AdsService.OnRewardedLoadedChangedEvent -= VideoLoaded;
+        ExternalServices.AdsService.OnRewardedLoadedChangedEvent -= VideoLoaded;
         WasVideoClicked = false;
         ViewModel.AnimateCoins(transform.Find("Middle/Image").position);
 
@@ -51,10 +50,10 @@ public class DoubleRewardPopup : PopupBehaviour
 
     private void VideoLoaded()
     {
-        AdsService.OnRewardedLoadedChangedEvent -= VideoLoaded;
-        if (AdsService.IsRewardedLoaded())
+        ExternalServices.AdsService.OnRewardedLoadedChangedEvent -= VideoLoaded;
+        if (ExternalServices.AdsService.IsRewardedLoaded())
         {
-            AdsService.ShowRewarded("doubleReward", ConfirmWithReward, DisableRewardedVideo);
+            ExternalServices.AdsService.ShowRewarded("doubleReward", ConfirmWithReward, DisableRewardedVideo);
         }
         else
         {
@@ -72,11 +71,11 @@ public class DoubleRewardPopup : PopupBehaviour
         if (WasVideoClicked)
             return;
 
-        Facebook.LogEvent("WELCOME_REWARD", 1);
+        ExternalServices.Facebook.LogEvent("WELCOME_REWARD", 1);
 
         WasVideoClicked = true;
 
-        if (AdsService.IsRewardedLoaded())
+        if (ExternalServices.AdsService.IsRewardedLoaded())
         {
             MainApp.UI.ShowLoading(true);
             VideoLoaded();

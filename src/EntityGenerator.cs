@@ -212,7 +212,7 @@ public class EntityGenerator : MonoBehaviour
         transform.Find("SpriteBg").gameObject.SetActive(false);
         transform.Find("CustomBg").gameObject.SetActive(false);
 
-        if (stageType == StageType.Custom)
+        if (stageType == StageType.DEFAULT)
         {
             var customBg = transform.Find("CustomBg");
             customBg.gameObject.SetActive(true);

@@ -5,6 +5,7 @@
  */
 using UnityEngine;
 
+[DefaultExecutionOrder(-200)]
 public class ExternalServices : MonoBehaviour
 {
     private static ExternalServices instance;

@@ -271,7 +271,7 @@ public class GameController : MonoBehaviour
     {
         BgMuseum.transform.Find("Bg").gameObject.SetActive(false);
         BgMuseum.transform.Find("BgParallax").gameObject.SetActive(false);
-        if (stageType == StageType.Fish) {
+        if (stageType == StageType.DEFAULT) {
             Transform bgContainer = BgMuseum.transform.Find("BgParallax");
             bgContainer.gameObject.SetActive(true);
             if (bgContainer.childCount != 0) {

@@ -172,6 +172,7 @@ public struct BigValue
 
 
 
+[DefaultExecutionOrder(-100)]
 public class MainApp : MonoBehaviour
 {
     public static MainApp instance;
@@ -445,12 +446,12 @@ public class MainApp : MonoBehaviour
                 SaveProgress();
                 IStageData stageData = Model.GameData.GetStage(StageType.DEFAULT);
                 ExternalServices.DWH.TrackEvent(new SyncDWHEvent(
-                    latestEntityDiscoveredId: stageData.LatestEntityDiscovered,
-                    balance: Model.GameData.PlayerCoins,
-                    totalCoins: Model.GameData.StatTotalCoins,
-                    eggEntityId: stageData.EggEntityId,
-                    mutatorLevel: stageData.MutatorValue,
-                    mutatorBufferSize: stageData.MutatorBufferSize,
+                    latestEntityDiscovered: stageData.LatestEntityDiscovered,
+                    coins: Model.GameData.PlayerCoins,
+                    totalEarned: Model.GameData.StatTotalCoins,
+                    mutatorEntity: stageData.EggEntityId,
+                    mutatorStep: stageData.MutatorValue,
+                    mutatorBuffer: stageData.MutatorBufferSize,
                     mutatorStepPrice: stageData.MutatorStepPrice));
                 
                 if (ExternalServices.Appsflyer.ConversionDataReady)
@@ -458,7 +459,7 @@ public class MainApp : MonoBehaviour
                     ExternalServices.Appsflyer.ConversionDataReady = false;
                     ExternalServices.DWH.TrackEvent(new AppsFlyerDWHEvent(
                         appsFlyerId: ExternalServices.Appsflyer.AppsFlyerId,
-                        conversionData: ExternalServices.Appsflyer.ConversionData));
+                        appsFlyerDataJSON: ExternalServices.Appsflyer.ConversionData));
                 }
             }
         }

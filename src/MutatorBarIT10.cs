@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ExternalServices;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -91,14 +90,14 @@ public class MutatorBarIT10 : MonoBehaviour
 		int e = es.EggEntityId;
 		if(p <= MainApp.Model.GameData.PlayerCoins)
 		{
-			Facebook.LogEvent("MUTATOR_STEP", 1);
+			ExternalServices.Facebook.LogEvent("MUTATOR_STEP", 1);
 			MainApp.UI.AnimateCoins(MainApp.UI.MainScreen.transform.Find("TopBar/Coins/Image").position, transform.position, 1, 0, 0, 1);
 			MainApp.Model.Commands.Mutator(MainApp.ViewModel.ActiveStage.Type);
 			MainApp.ViewModel.ForceCoinsRefresh();
 			Refresh();
 			if (e != es.EggEntityId)
 			{
-				Facebook.LogEvent("MUTATOR_ENTITY_" + es.EggEntityId, 1);
+				ExternalServices.Facebook.LogEvent("MUTATOR_ENTITY_" + es.EggEntityId, 1);
 			}
 		}
 		else

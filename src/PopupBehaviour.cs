@@ -3,6 +3,8 @@ using UnityEngine;
 public class PopupBehaviour : MonoBehaviour {
   protected bool _isHidden;
 
+  protected IModel Model => MainApp.Model;
+
   public void Initialize () {
     Hide ();
     InitializeInternal ();

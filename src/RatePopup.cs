@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class RatePopup : PopupBehaviour {
   protected override void InitializeInternal () {
-    if (MainApp.Platform == ApplicationPlatform.ANDROID && MainApp.Model.GameData.RateApp != -1) {
+    if (MainApp.Platform == MainApp.PLATFORM.ANDROID && MainApp.Model.GameData.RateApp != -1) {
       MainApp.ViewModel.OnNewEntityPopupClosed += OnNewEntityPopupClosed;
     }
   }

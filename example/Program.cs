@@ -1,0 +1,68 @@
+/*
+ * The host: does what the Unity player does with the game's two scenes. It builds the Preloader
+ * and Main scenes from code and runs the player on the commands read from standard input.
+ */
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        SceneManager.AddScene("Preloader", BuildPreloader);
+        SceneManager.AddScene("Main", BuildMain);
+        Player.Run("Preloader", "1.0.0", "com.example.game", Console.In);
+    }
+
+    private static void BuildPreloader()
+    {
+        GameObject preloader = new GameObject("Preloader");
+        GameObject barBg = new GameObject("ProgressBarBg");
+        barBg.transform.SetParent(preloader.transform);
+        ((RectTransform)barBg.transform).sizeDelta = new Vector2(600, 40);
+        GameObject barFg = new GameObject("ProgressBarFg");
+        barFg.transform.SetParent(barBg.transform);
+        preloader.AddComponent<Preloader>();
+    }
+
+    private static void BuildMain()
+    {
+        GameObject camera = new GameObject("Camera");
+        camera.transform.position = new Vector3(0, 0, -10);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<MouseEventsDispatcher>();
+        CamerController camerController = camera.AddComponent<CamerController>();
+        camerController.speed = 3;
+        camerController.clampLeft = -2;
+        camerController.clampRight = 2;
+
+        GameObject services = new GameObject("ExternalServices");
+        services.AddComponent<ExternalServices>();
+        services.AddComponent<FacebookService>();
+        services.AddComponent<AdsService>().Service = AdService.IronSource;
+        services.AddComponent<DWHService>();
+        services.AddComponent<AppsFlyerService>();
+        services.AddComponent<ApplogsService>();
+        services.AddComponent<OneSignalService>();
+
+        GameObject mainApp = new GameObject("MainApp");
+        mainApp.AddComponent<MainApp>();
+        mainApp.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("audio/music");
+
+        GameObject game = new GameObject("Game");
+        new GameObject("Stages").transform.SetParent(game.transform);
+        GameObject museum = new GameObject("Museum");
+        museum.transform.SetParent(game.transform);
+        GameObject museumBg = new GameObject("Bg");
+        museumBg.transform.SetParent(museum.transform);
+        museumBg.AddComponent<SpriteRenderer>();
+        new GameObject("BgParallax").transform.SetParent(museum.transform);
+        new GameObject("FishContainer").transform.SetParent(museum.transform);
+        GameObject hand = new GameObject("TutorialHand");
+        hand.transform.SetParent(game.transform);
+        game.AddComponent<GameController>().TutorialHand = hand.AddComponent<TutorialHand>();
+
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/MainCanvas"));
+    }
+}

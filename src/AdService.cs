@@ -1,0 +1,8 @@
+/*
+ * Ad networks the AdsService can use.
+ */
+public enum AdService
+{
+    AdMob,
+    IronSource,
+}

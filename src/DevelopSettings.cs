@@ -1,0 +1,9 @@
+/*
+ * Serializable develop-only settings; none are used.
+ */
+using System;
+
+[Serializable]
+public struct DevelopSettings
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class TutorialPopupEntityEarnedCoins : MonoBehaviour
+{
+    public TextMeshProUGUI Text;
+    public Image CoinsImage;
+}

@@ -1,0 +1,43 @@
+// Stand-in for DG.Tweening.TweenSettingsExtensions (DOTween): chained settings and callbacks of a tween.
+namespace DG.Tweening
+{
+    public static class TweenSettingsExtensions
+    {
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            t.delay = delay;
+            return t;
+        }
+
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        {
+            t.loops = loops == 0 ? 1 : loops;
+            t.loopType = loopType;
+            return t;
+        }
+
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            t.ease = ease;
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onComplete = action;
+            return t;
+        }
+
+        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onPlay = action;
+            return t;
+        }
+
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onUpdate = action;
+            return t;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for Facebook.Unity.FB (Facebook SDK): initializes on the next frame, prints app events.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    public static class FB
+    {
+        public static bool IsInitialized { get; private set; }
+
+        public static bool IsLoggedIn
+        {
+            get { return false; }
+        }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
+        {
+            Console.WriteLine("FB.Init");
+            Engine.Post(() =>
+            {
+                IsInitialized = true;
+                if (onInitComplete != null)
+                    onInitComplete();
+            });
+        }
+
+        public static void ActivateApp()
+        {
+            Console.WriteLine("FB.ActivateApp");
+        }
+
+        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        {
+            Console.WriteLine($"FB.LogAppEvent {logEvent} {valueToSum}");
+        }
+    }
+}

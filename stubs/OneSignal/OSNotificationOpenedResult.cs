@@ -1,0 +1,4 @@
+// Stand-in for OneSignal's OSNotificationOpenedResult (OneSignal SDK): what an opened notification reports.
+public class OSNotificationOpenedResult
+{
+}

@@ -1,0 +1,63 @@
+// Stand-in for UnityEngine.Component (Unity engine): a part of a GameObject, with the lookups it forwards.
+using System;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject Owner;
+        internal bool Awoken;
+        internal bool Live;
+        internal bool Started;
+
+        public GameObject gameObject
+        {
+            get { return Owner; }
+        }
+
+        public Transform transform
+        {
+            get { return Owner.transform; }
+        }
+
+        public T GetComponent<T>()
+        {
+            return Owner.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return Owner.GetComponent(type);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return Owner.GetComponents<T>();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            return Owner.GetComponentInChildren<T>(includeInactive);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return Owner.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public void SendMessage(string methodName)
+        {
+            Owner.SendMessage(methodName);
+        }
+
+        internal virtual bool IsEnabled
+        {
+            get { return true; }
+        }
+
+        internal virtual string Describe()
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for ironSource's IronSourceBannerSize (ironSource SDK): named banner sizes.
+public class IronSourceBannerSize
+{
+    public static readonly IronSourceBannerSize BANNER = new IronSourceBannerSize("BANNER");
+
+    private readonly string description;
+
+    public IronSourceBannerSize(string description)
+    {
+        this.description = description;
+    }
+
+    public string Description
+    {
+        get { return description; }
+    }
+
+    public override string ToString()
+    {
+        return description;
+    }
+}

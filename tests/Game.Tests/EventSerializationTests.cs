@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using DalleMex.Libraries.EventTracking.DataHelper;
+using DalleMex.Libraries.EventTracking.DWHEvents;
+using Xunit;
+
+public class EventSerializationTests
+{
+    private class TestEvent : DWHEvent
+    {
+        public TestEvent(object value, DynamicData nested) : base("test")
+        {
+            SetDataField("value", value);
+            SetDataField("nested", nested);
+            SetDataField("empty", new DynamicData());
+        }
+    }
+
+    [Fact]
+    public void EventSerializesNestedDataAndUtcDatesAndLeavesOutNulls()
+    {
+        DynamicData nested = new DynamicData();
+        nested.SetValue("level", 3);
+        TestEvent ev = new TestEvent(null, nested);
+        ev.SetCommonData("player", new DateTime(2026, 12, 18, 10, 5, 7, DateTimeKind.Utc), "EE");
+
+        Dictionary<string, object> data = ev.Serialize();
+
+        Assert.Equal("test", data["event_type"]);
+        Assert.Equal("2026-12-18T10:05:07+0000", data["timestamp"]);
+        Dictionary<string, object> eventData = (Dictionary<string, object>)data["event_data"];
+        Assert.False(eventData.ContainsKey("value"));
+        Assert.False(eventData.ContainsKey("empty"));
+        Assert.Equal(3, ((Dictionary<string, object>)eventData["nested"])["level"]);
+    }
+
+    [Fact]
+    public void FromJSonBuildsNestedData()
+    {
+        Dictionary<string, object> data = DynamicData.FromJSon("{\"a\":1,\"b\":{\"c\":\"x\"}}").Serialize();
+
+        Assert.Equal(1, (int)(Newtonsoft.Json.Linq.JToken)data["a"]);
+        Assert.Equal("x", (string)(Newtonsoft.Json.Linq.JToken)((Dictionary<string, object>)data["b"])["c"]);
+    }
+}
