@@ -48,7 +48,9 @@ public static class Program
 
         GameObject mainApp = new GameObject("MainApp");
         mainApp.AddComponent<MainApp>();
-        mainApp.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("audio/music");
+        AudioSource music = mainApp.AddComponent<AudioSource>();
+        music.clip = Resources.Load<AudioClip>("audio/music");
+        music.loop = true;
 
         GameObject game = new GameObject("Game");
         new GameObject("Stages").transform.SetParent(game.transform);
@@ -61,6 +63,9 @@ public static class Program
         new GameObject("FishContainer").transform.SetParent(museum.transform);
         GameObject hand = new GameObject("TutorialHand");
         hand.transform.SetParent(game.transform);
+        GameObject handImage = new GameObject("Hand");
+        handImage.transform.SetParent(hand.transform);
+        handImage.AddComponent<SpriteRenderer>();
         game.AddComponent<GameController>().TutorialHand = hand.AddComponent<TutorialHand>();
 
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/MainCanvas"));

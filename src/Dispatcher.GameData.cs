@@ -354,7 +354,7 @@ internal class GameData : IGameData
 	{
 		foreach(StageData stageData in _Stages)
 		{
-			stageData.RecalculateCoinsPerSec(IsBonusDoubleIncomeActive);
+			stageData.RecalculateCoinsPerSec(false);
 		}
 	}
 }

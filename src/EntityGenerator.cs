@@ -64,7 +64,7 @@ public class EntityGenerator : MonoBehaviour
 
         if (entityInstance.IsBonusEntity)
         {
-            if (!ExternalServices.AdsService.IsRewardedLoaded())
+            if (!MainApp.Model.GameData.CanGenerateBoostWithoutRewardedVideo && !ExternalServices.AdsService.IsRewardedLoaded())
             {
                 return;
             }           

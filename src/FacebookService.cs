@@ -28,8 +28,8 @@ public class FacebookService : MonoBehaviour
     private void Start()
     {
         // Reset on each Start, so events logged after it are queued until OnInitComplete reports
-        // the SDK is ready.
-        Initialized = false;
+        // the SDK is ready; after a restart the SDK is ready already and FB.Init is not asked again.
+        Initialized = FB.IsInitialized;
         
         WasStart = true;
         InitFB();

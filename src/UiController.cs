@@ -201,7 +201,10 @@ public class UiController : MonoBehaviour
 
     public void OnEraClick()
     {
-        ShowPopup(BuyEraPopup);
+        if (MainApp.Model.GameData.GetStage(StageType.DEFAULT).Id < Definitions.Stages.GetMaxStage())
+        {
+            ShowPopup(BuyEraPopup);
+        }
     }
 
     public void OnHelpClick()

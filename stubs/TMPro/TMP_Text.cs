@@ -12,7 +12,7 @@ namespace TMPro
 
         internal override string Describe()
         {
-            return "\"" + text + "\"";
+            return "\"" + text + "\"" + Tint();
         }
     }
 }

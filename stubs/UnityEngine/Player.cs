@@ -110,6 +110,15 @@ namespace UnityEngine
                         Print(Find(arg), NameWithIndex(Find(arg)), 0);
                     }
                     break;
+                case "pos":
+                    GameObject placed = Find(arg);
+                    if (placed != null)
+                    {
+                        Vector3 p = placed.transform.position;
+                        Vector2 size = ((RectTransform)placed.transform).sizeDelta;
+                        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} at {1:F3} {2:F3} {3:F3} size {4:F1} {5:F1}", arg, p.x, p.y, p.z, size.x, size.y));
+                    }
+                    break;
                 default:
                     Console.WriteLine("unknown command " + words[0]);
                     break;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 // Runs the host (example) in its own process on a command script, and the backend stand-in beside it.
 public sealed class GameRun : IDisposable
@@ -26,6 +27,39 @@ public sealed class GameRun : IDisposable
     }
 
     public string SavePath => Path.Combine(SaveDir, "save_v2.dat");
+
+    // Sets a value of IDLE_MERGE_GAME_CONFIG in a copy of the resources that this run loads.
+    public void SetConfig(string name, double value)
+    {
+        string resources = ResourcesCopy();
+        string path = Path.Combine(resources, "Definitions", "IDLE_MERGE_GAME_CONFIG.json");
+        JObject config = JObject.Parse(File.ReadAllText(path));
+        foreach (JObject entry in config["IDLE_MERGE_GAME_CONFIG"])
+        {
+            if ((string)entry["name"] == name)
+            {
+                entry["value"] = value;
+            }
+        }
+        File.WriteAllText(path, config.ToString());
+    }
+
+    public string ResourcesCopy()
+    {
+        if (!Env.ContainsKey("UNITY_RESOURCES_PATH"))
+        {
+            string copy = Path.Combine(SaveDir, "Resources");
+            string source = Path.Combine(AppContext.BaseDirectory, "Resources");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            Env["UNITY_RESOURCES_PATH"] = copy;
+        }
+        return Env["UNITY_RESOURCES_PATH"];
+    }
 
     public void StartBackend(params string[] args)
     {

@@ -16,7 +16,8 @@ namespace UnityEngine.UI
 
         internal override string Describe()
         {
-            return sprite == null ? null : "sprite=" + sprite.name;
+            string tint = Tint() + (material == null ? "" : " material=" + material.name);
+            return sprite == null ? (tint == "" ? null : tint.Trim()) : "sprite=" + sprite.name + tint;
         }
     }
 }
