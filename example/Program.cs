@@ -18,11 +18,9 @@ public static class Program
     private static void BuildPreloader()
     {
         GameObject preloader = new GameObject("Preloader");
-        GameObject barBg = new GameObject("ProgressBarBg");
-        barBg.transform.SetParent(preloader.transform);
+        GameObject barBg = Child("ProgressBarBg", preloader);
         ((RectTransform)barBg.transform).sizeDelta = new Vector2(600, 40);
-        GameObject barFg = new GameObject("ProgressBarFg");
-        barFg.transform.SetParent(barBg.transform);
+        Child("ProgressBarFg", barBg);
         preloader.AddComponent<Preloader>();
     }
 
@@ -53,21 +51,22 @@ public static class Program
         music.loop = true;
 
         GameObject game = new GameObject("Game");
-        new GameObject("Stages").transform.SetParent(game.transform);
-        GameObject museum = new GameObject("Museum");
-        museum.transform.SetParent(game.transform);
-        GameObject museumBg = new GameObject("Bg");
-        museumBg.transform.SetParent(museum.transform);
-        museumBg.AddComponent<SpriteRenderer>();
-        new GameObject("BgParallax").transform.SetParent(museum.transform);
-        new GameObject("FishContainer").transform.SetParent(museum.transform);
-        GameObject hand = new GameObject("TutorialHand");
-        hand.transform.SetParent(game.transform);
-        GameObject handImage = new GameObject("Hand");
-        handImage.transform.SetParent(hand.transform);
-        handImage.AddComponent<SpriteRenderer>();
+        Child("Stages", game);
+        GameObject museum = Child("Museum", game);
+        Child("Bg", museum).AddComponent<SpriteRenderer>();
+        Child("BgParallax", museum);
+        Child("FishContainer", museum);
+        GameObject hand = Child("TutorialHand", game);
+        Child("Hand", hand).AddComponent<SpriteRenderer>();
         game.AddComponent<GameController>().TutorialHand = hand.AddComponent<TutorialHand>();
 
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/MainCanvas"));
+    }
+
+    private static GameObject Child(string name, GameObject parent)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent.transform);
+        return child;
     }
 }
