@@ -128,6 +128,12 @@ internal class Commands : ICommands
 					}
 
 					Model._Actions.DispatchNewEntityDiscovered();
+
+					if(stageData.Type == StageType.EVENT && progressStageData.EggEntityId >= Definitions.EventCharacters.GetMaxId(stageData.Id))
+					{
+						Model._GameData._ActiveEvent._CompletedInStage = Model._GameData.GetStage(StageType.DEFAULT).Id;
+						Model._Actions.DispatchEventCompleted(stageData.Id);
+					}
 				}
 
 				stageData._AutoMutatorIncreaseTimeDelta = stageData.GetMutatorIncreaseTime();

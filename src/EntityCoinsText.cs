@@ -43,7 +43,7 @@ public class EntityCoinsText : MonoBehaviour
         text.text = string.Empty;
 
         var coins = entityInstance.StageHelper.GetCoinsGenerate(entityInstance.Id, MainApp.Model.GameData.IsBonusDoubleIncomeActive);
-        int coinsToShow = (int)(coins * multiplier);
+        double coinsToShow = System.Math.Floor(coins * multiplier);
         if (coinsToShow > 0)
         {
             text.text += "<color=" + sColor + ">" + ViewModel.Format(coinsToShow) + "</color>";

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player (Unity engine): loads the first scene, runs frames at up to 60 a second and acts on commands read a line at a time.
+// Stand-in for the Unity player (Unity engine): loads the first scene, runs frames at up to 60 a second (none while paused) and acts on commands read a line at a time.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -16,6 +16,7 @@ namespace UnityEngine
         private const double FrameSeconds = 1.0 / 60.0;
         private static readonly Stopwatch Clock = Stopwatch.StartNew();
         private static double _nextFrame;
+        private static bool _paused;
 
         public static void Run(string firstScene, string version, string identifier, TextReader input)
         {
@@ -99,6 +100,7 @@ namespace UnityEngine
                 case "pause":
                 case "resume":
                     Engine.Broadcast("OnApplicationPause", words[0] == "pause");
+                    _paused = words[0] == "pause";
                     break;
                 case "tree":
                     if (arg == null)
@@ -135,7 +137,10 @@ namespace UnityEngine
                 Thread.Sleep(TimeSpan.FromSeconds(_nextFrame - now));
             }
             _nextFrame = Math.Max(now, _nextFrame) + FrameSeconds;
-            Engine.RunFrame();
+            if (!_paused)
+            {
+                Engine.RunFrame();
+            }
         }
 
         private static float Number(string text)

@@ -1,4 +1,4 @@
-// Stand-in for the ironSource mediation SDK's IronSource.Agent: prints each call and fills ads unless $IRONSOURCE_NO_FILL=1.
+// Stand-in for the ironSource mediation SDK's IronSource.Agent: prints each call and fills ads unless $IRONSOURCE_NO_FILL=1; with $IRONSOURCE_NO_REWARD=1 a rewarded video is closed before its reward.
 using System;
 
 public class IronSource
@@ -55,7 +55,7 @@ public class IronSource
             IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseRewardedVideoShowFailed(new IronSourceError(NoFillCode, "No ads to show")));
             return;
         }
-        var placement = new IronSourcePlacement(placementName ?? "DefaultRewardedVideo", "Virtual Item", 1);
+        var placement = Environment.GetEnvironmentVariable("IRONSOURCE_NO_REWARD") == "1" ? null : new IronSourcePlacement(placementName ?? "DefaultRewardedVideo", "Virtual Item", 1);
         IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseRewardedVideoShown(placement));
     }
 

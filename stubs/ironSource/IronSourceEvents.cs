@@ -42,8 +42,11 @@ public class IronSourceEvents : MonoBehaviour
     {
         onRewardedVideoAdOpenedEvent?.Invoke();
         onRewardedVideoAdStartedEvent?.Invoke();
-        onRewardedVideoAdEndedEvent?.Invoke();
-        onRewardedVideoAdRewardedEvent?.Invoke(placement);
+        if (placement != null)
+        {
+            onRewardedVideoAdEndedEvent?.Invoke();
+            onRewardedVideoAdRewardedEvent?.Invoke(placement);
+        }
         onRewardedVideoAdClosedEvent?.Invoke();
     }
 

@@ -53,6 +53,22 @@ public class BonusTests
     }
 
     [Fact]
+    public void ABoostVideoClosedBeforeItsRewardRemovesTheEggGrantsNoBoostAndWarns()
+    {
+        using (GameRun run = Run("boost", "1,1", "{}"))
+        {
+            run.Env["IRONSOURCE_NO_REWARD"] = "1";
+            string content = "tree " + Bottom + "/Content";
+            string output = run.Play("frames 40", "click " + Bottom, "wait 2", "tap " + Tank + "/BonusBoost", "wait 1.5", "tree " + Tank, content);
+
+            Assert.Contains("IronSource.showRewardedVideo", output);
+            Assert.Contains("[Warning] BonusBoost.OnVideoFailed", output);
+            Assert.DoesNotContain("BonusBoost", After(output, "tree " + Tank));
+            Assert.Matches("\n  EggNormal(:.*)?\n", After(output, content));
+        }
+    }
+
+    [Fact]
     public void TheSpecialEggShowsTheKindTwoAboveTheEggAndAfterAVideoAddsIt()
     {
         using (GameRun run = Run("fish", "1,3", "{}"))

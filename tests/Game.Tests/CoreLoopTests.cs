@@ -185,14 +185,14 @@ public class CoreLoopTests
         {
             run.SetConfig("egg_generator_generates_each", 2);
             run.SetConfig("max_offline_hours", 0.002);
-            WriteSave(run, "1,1", "{StageInstances:[{MutatorBufferSize:2}]}");
+            WriteSave(run, "37,37", "{StageInstances:[{Id:7,EggEntityId:37,MutatorBufferSize:2}]}");
             string output = run.Play("frames 40", "wait 1.1", Coins, "wait 1.1", Coins, "wait 3.5", TankTree, "wait 2.5", TankTree);
 
             Assert.NotEqual(After(output, Coins), After(output, Coins, 1));
             string tank = After(output, TankTree);
-            Assert.True(Count(tank, "sprite=tiny_guppy") + Count(tank, "Egg(Clone)") >= 4, tank);
+            Assert.True(Count(tank, "sprite=sparrow") + Count(tank, "Egg(Clone)") >= 4, tank);
             Assert.True(Count(tank, "EntityCoinsText(Clone)") >= 2, tank);
-            Assert.Contains("Text: \"<color=#FFFFFF>5</color>\"", After(output, TankTree) + After(output, TankTree, 1));
+            Assert.Contains("Text: \"<color=#FFFFFF>5 T</color>\"", After(output, TankTree) + After(output, TankTree, 1));
             JObject save = Save(run);
             Assert.Equal(5, (int)save["StageInstances"][0]["MutatorBufferSize"]);
             Assert.True(save["StageInstances"][0]["EntityIds"].Count() >= 3, save.ToString());
@@ -226,19 +226,24 @@ public class CoreLoopTests
     }
 
     [Fact]
-    public void OnlyAPauseLongerThanTheRestartTimeReloadsMainFromTheSave()
+    public void NoFrameRunsWhilePausedAndOnlyAPauseLongerThanTheRestartTimeReloadsMainEarningThePausedTime()
     {
         using (GameRun run = new GameRun(false))
         {
             run.SetConfig("background_restart_time", 0.0003);
             run.SetConfig("egg_generator_generates_each", 1000);
             WriteSave(run, "1,1");
+            string popup = "MainCanvas/Popups/DoubleRewardPopup";
             string output = run.Play("frames 40", "click " + Bottom, "wait 1.2", "pause", "wait 0.2", "resume", "frames 2", TankTree,
-                "pause", "wait 1.6", "resume", "frames 40", TankTree);
+                "pause", Coins, "wait 4", Coins, "resume", "frames 40", "tree " + popup, "click " + popup + "/BottomBar/CloseButton", "frames 2", Coins, TankTree);
 
             Assert.Equal(3, Count(After(output, TankTree), "sprite=tiny_guppy"));
+            Assert.Equal(After(output, Coins), After(output, Coins, 1));
             Assert.Equal(1, Count(output, "FB.LogAppEvent SESSION_TWO"));
             Assert.True(output.IndexOf("SESSION_TWO") > output.LastIndexOf("> pause"), output);
+            Assert.Matches("^DoubleRewardPopup:", After(output, "tree " + popup));
+            double paused = Num(Regex.Match(After(output, Coins), "\\d+").Value), collected = Num(Regex.Match(After(output, Coins, 2), "\\d+").Value);
+            Assert.InRange(collected - paused, 12, 24);
             Assert.Equal(Save(run)["StageInstances"][0]["EntityIds"].Count(), Count(After(output, TankTree, 1), "sprite=tiny_guppy"));
         }
     }

@@ -138,6 +138,23 @@ public class EventMuseumTests
     }
 
     [Fact]
+    public void TheMutatorRaisingTheEggToTheLastEventKindCompletesTheEvent()
+    {
+        using GameRun run = new GameRun(false);
+        double offset = InEvent1();
+        JToken egg = EventKinds[EventKinds.Count - 2];
+        JObject stage = Stage(1, 1, (int)egg["id"], (int)egg["id"]);
+        stage["MutatorValue"] = (int)((double)Kinds(1)[0]["mutator_max_steps_count"] * (double)egg["mutator_max_steps_count_koef"]) - 1;
+        Save(run, offset, 100, Stage(0, 1, 1, 1, 1), stage, Event1(offset, -60, 3 * 86400, (int)egg["id"]));
+        string output = run.Play(Start, "click " + Top + "EventButton", "wait 1", "click MainCanvas/MainScreen/BottomBar/MutatorBar", "wait 2",
+            "tree " + Pop + "EventFinishedPopup", "wait 4");
+
+        string popup = Tree(output, Pop + "EventFinishedPopup")[0];
+        Assert.True(Active(popup, "EventFinishedPopup") && Active(popup, "Completed"), output);
+        Assert.Equal(1, (int)Saved(run)["EventInstances"][0]["_CompletedInStage"]);
+    }
+
+    [Fact]
     public void MuseumWalksErasAndEventsAndShowsFishInfo()
     {
         using GameRun run = new GameRun(false);
