@@ -7,7 +7,7 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 
-public static class Program
+internal static class Program
 {
     private static string dataDir = ".";
     private static string dwhName = "game";

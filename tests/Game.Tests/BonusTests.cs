@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameRun;
 
 // Bonus eggs, ads and the reward popups: game runs of the example on hand-made saves.
 public class BonusTests
@@ -20,13 +21,8 @@ public class BonusTests
         {
             run.SetConfig("special_" + name + "_generates_first_time", name == bonus ? 0 : 1000);
         }
-        CoreLoopTests.WriteSave(run, ids, changes);
+        run.WriteSave(ids, changes);
         return run;
-    }
-
-    private static string After(string output, string command, int nth = 0)
-    {
-        return CoreLoopTests.After(output, command, nth);
     }
 
     [Fact]
@@ -44,11 +40,11 @@ public class BonusTests
             Assert.Contains("BonusBoost(Clone): sprite=bonus_boost\n    AdIcon (inactive)", After(output, "tree " + Tank));
             Assert.DoesNotContain("showRewardedVideo", output);
             Assert.Matches("\n  EggBoostReady(:.*)?\n", After(output, content));
-            Assert.Equal(3, CoreLoopTests.Count(After(output, "tree " + Tank, 1), "Egg(Clone)"));
+            Assert.Equal(3, Count(After(output, "tree " + Tank, 1), "Egg(Clone)"));
             Assert.Matches("sprite=(striped_minnow|blue_tetra)", After(output, "tree " + Tank, 2));
             Assert.Matches("\n  EggBoostActive(:.*)?\n", After(output, content, 1));
             Assert.Matches("\n  EggNormal(:.*)?\n", After(output, content, 2));
-            Assert.Equal(1, (int)CoreLoopTests.Save(run)["RewardedVideoCounter"]);
+            Assert.Equal(1, (int)run.Saved()["RewardedVideoCounter"]);
         }
     }
 
@@ -79,7 +75,7 @@ public class BonusTests
             Assert.Contains("IronSource.showRewardedVideo", output);
             string tank = After(output, "tree " + Tank, 1);
             Assert.DoesNotContain("BonusSpecial", tank);
-            Assert.Equal(2, CoreLoopTests.Count(tank, "Gr: sprite=blue_tetra"));
+            Assert.Equal(2, Count(tank, "Gr: sprite=blue_tetra"));
         }
     }
 
@@ -93,7 +89,7 @@ public class BonusTests
 
             Assert.Contains("Gr: sprite=golden_koi", After(output, "tree " + Tank));
             Assert.Contains("Icon: sprite=royal_goldfish", After(output, "tree " + Tank));
-            Assert.Equal(2, CoreLoopTests.Count(After(output, "tree " + Tank, 1), "Gr: sprite=royal_goldfish"));
+            Assert.Equal(2, Count(After(output, "tree " + Tank, 1), "Gr: sprite=royal_goldfish"));
         }
     }
 
@@ -120,7 +116,7 @@ public class BonusTests
     [Fact]
     public void WithoutAdsTheVideoButtonHidesOnlyFreeEggsComeAndAFailedVideoRemovesItsEgg()
     {
-        using (GameRun run = Run("double", "1,3", "{RewardedVideoCounter:0,PlayerCoins:0,StartGameCounter:1,LastCoinsTimestamp:" + (CoreLoopTests.Now - 600) + "}"))
+        using (GameRun run = Run("double", "1,3", "{RewardedVideoCounter:0,PlayerCoins:0,StartGameCounter:1,LastCoinsTimestamp:" + (Now - 600) + "}"))
         {
             run.Env["IRONSOURCE_NO_FILL"] = "1";
             run.SetConfig("special_fish_generates_first_time", 0);
@@ -136,11 +132,11 @@ public class BonusTests
             Assert.NotEqual("", profit);
             Assert.Contains(profit, After(output, Coins));
             string free = After(output, "tree " + Tank);
-            Assert.True(free.Contains("BonusSpecial") && free.Contains("BonusDoubleIncome") && CoreLoopTests.Count(free, "AdIcon (inactive)") == 2, free);
+            Assert.True(free.Contains("BonusSpecial") && free.Contains("BonusDoubleIncome") && Count(free, "AdIcon (inactive)") == 2, free);
             Assert.Matches("BonusDoubleIncome.*\n    AdIcon: ", After(output, "tree " + Tank, 1));
             string tank = After(output, "tree " + Tank, 2);
             Assert.DoesNotContain("Bonus", tank);
-            Assert.Equal(2, CoreLoopTests.Count(tank, "Gr: sprite=blue_tetra"));
+            Assert.Equal(2, Count(tank, "Gr: sprite=blue_tetra"));
             Assert.StartsWith("DoubleIncomeBar (inactive)", After(output, "tree MainCanvas/MainScreen/DoubleIncomeBar"));
         }
     }
@@ -164,8 +160,8 @@ public class BonusTests
     [Fact]
     public void OfflineCoinsAreOfferedCappedTheVideoDoublesThemAndTheBufferCatchesUpWhileNothingEarnedAsksNothing()
     {
-        using (GameRun run = Run("none", "1,1", "{PlayerCoins:0,StartGameCounter:1,LastCoinsTimestamp:" + (CoreLoopTests.Now - 3600)
-            + ",StageInstances:[{MutatorBufferSize:1,LastMutatorIncreaseTimestamp:" + (CoreLoopTests.Now - 3600) + "}]}"))
+        using (GameRun run = Run("none", "1,1", "{PlayerCoins:0,StartGameCounter:1,LastCoinsTimestamp:" + (Now - 3600)
+            + ",StageInstances:[{MutatorBufferSize:1,LastMutatorIncreaseTimestamp:" + (Now - 3600) + "}]}"))
         {
             run.SetConfig("max_offline_hours", 0.5);
             string output = run.Play("frames 40", "tree " + Reward, "click " + Reward + "/BottomBar/VideoAdButton", "wait 1", Coins, "tree " + Reward, "wait 5");
@@ -174,136 +170,12 @@ public class BonusTests
             Assert.Contains("IronSource.showRewardedVideo", output);
             Assert.Contains("\"7.2 k\"", After(output, Coins));
             Assert.StartsWith("DoubleRewardPopup (inactive)", After(output, "tree " + Reward, 1));
-            Assert.Equal(5, (int)CoreLoopTests.Save(run)["StageInstances"][0]["MutatorBufferSize"]);
+            Assert.Equal(5, (int)run.Saved()["StageInstances"][0]["MutatorBufferSize"]);
 
-            CoreLoopTests.WriteSave(run, "", "{PlayerCoins:0,StartGameCounter:1,LastCoinsTimestamp:" + (CoreLoopTests.Now - 3600) + "}");
+            run.WriteSave("", "{PlayerCoins:0,StartGameCounter:1,LastCoinsTimestamp:" + (Now - 3600) + "}");
             output = run.Play("frames 40", "tree " + Reward, "click " + Bottom, "wait 3", Coins);
             Assert.StartsWith("DoubleRewardPopup (inactive)", After(output, "tree " + Reward));
             Assert.DoesNotContain("\"0\"", After(output, Coins));
         }
-    }
-}
-
-// The model's rules that the bonus eggs and offline coins rest on.
-[Collection("Model")]
-public class BonusRulesTests
-{
-    private static double Earned(ModelFixture f, double seconds)
-    {
-        double before = f.Data.PlayerCoins;
-        f.Tick(seconds);
-        return f.Data.PlayerCoins - before;
-    }
-
-    // Makes the bonus types due, hatches an egg and gives the bonus eggs then on screen.
-    private static EntityType[] Hatch(ModelFixture f, params EntityType[] due)
-    {
-        foreach (EntityType type in due)
-        {
-            f.Data.BonusGeneratorData[type].NextTimestamp = 1;
-        }
-        f.Model.SpawnNewEntityFromTapEgg(f.Data._GetStage(StageType.DEFAULT), true);
-        return f.Data.BonusInstances;
-    }
-
-    [Fact]
-    public void BonusEggsComeOnlyWithinTheScreenAndDayLimitsAndWhileTheirBonusIsNotOn()
-    {
-        ModelFixture f = new ModelFixture();
-        f.Data.ProgressData.PlayerLevel = 10;
-        EntityType[] all = { EntityType.BOOST, EntityType.SPECIAL, EntityType.DOUBLE_INCOME };
-        Assert.Equal(new[] { EntityType.BOOST, EntityType.DOUBLE_INCOME }, Hatch(f, all));
-        f.Data._GetStage(StageType.DEFAULT)._LatestEntityDiscovered = 3;
-        Assert.Equal(2, Hatch(f, all).Length);
-        Definitions.Config.MaxVideoFishOnScreen = 3;
-        Assert.Equal(new[] { EntityType.BOOST, EntityType.DOUBLE_INCOME, EntityType.SPECIAL }, Hatch(f, all));
-
-        f.Model.Commands.BonusBoost(true);
-        f.Model.Commands.BonusDoubleIncome(true);
-        f.Model.Commands.BonusSpecial(StageType.DEFAULT, 3, true);
-        Assert.Equal(new[] { EntityType.SPECIAL }, Hatch(f, all));
-        f.Model.Commands.EggIT10(StageType.DEFAULT);
-        Assert.True(f.Data.IsBonusBoostActive);
-        Assert.Equal(new[] { EntityType.SPECIAL }, Hatch(f, all));
-        Assert.Equal(4, f.Data.ProgressData.BonusEntityPerDayCurrentCount);
-
-        f.Model.Commands.BonusSpecial(StageType.DEFAULT, 3, false);
-        f.Data.ProgressData.BonusEntityPerDayCurrentCount = Definitions.Config.AdsPerDay;
-        Assert.Empty(Hatch(f, all));
-        f.Data.ProgressData.BonusEntityPerDayCurrentDay = ServerTime.GetDayOfYear() % 365 + 1;
-        Assert.Equal(new[] { EntityType.SPECIAL }, Hatch(f, all));
-        Assert.Equal(1, f.Data.ProgressData.BonusEntityPerDayCurrentCount);
-    }
-
-    [Fact]
-    public void BoostPressesSpawnTheBoostFishOncePerPeriodAndFailedVideosGrantNothing()
-    {
-        ModelFixture f = new ModelFixture();
-        f.Data.ProgressData.PlayerLevel = 10;
-        ICommands commands = f.Model.Commands;
-        List<int> ids = f.Data.ProgressData.StageInstances[0].EntityIds;
-        double now = ServerTime.GetTimestamp();
-        commands.BonusBoost(false);
-        commands.BonusSpecial(StageType.DEFAULT, 3, false);
-        commands.BonusDoubleIncome(false);
-        Assert.False(f.Data.IsBonusBoostReady || f.Data.IsBonusDoubleIncomeActive);
-        Assert.Equal(2, ids.Count);
-        Assert.True(f.Data.CanGenerateBoostWithoutRewardedVideo);
-        Assert.InRange(f.Data.BonusGeneratorData[EntityType.SPECIAL].NextTimestamp - now, Definitions.Config.SpecialFishGeneratesNextTime, Definitions.Config.SpecialFishGeneratesNextTime + 1);
-
-        commands.BonusBoost(true);
-        Assert.False(f.Data.CanGenerateBoostWithoutRewardedVideo);
-        Assert.True(commands.EggIT10(StageType.DEFAULT));
-        Assert.Equal(2, ids.Count);
-        commands.EggIT10(StageType.DEFAULT);
-        Assert.Equal(2 + Definitions.Config.EvolutionBoostFish, ids.Count);
-        Assert.False(commands.EggIT10(StageType.DEFAULT));
-        f.Tick(Definitions.Config.EvolutionBoostGeneratesEach);
-        commands.EggIT10(StageType.DEFAULT);
-        Assert.Equal(2 + 2 * Definitions.Config.EvolutionBoostFish, ids.Count);
-        f.Tick(Definitions.Config.EvolutionBoostDuration);
-        Assert.False(f.Data.IsBonusBoostActive);
-        commands.EggIT10(StageType.DEFAULT);
-        Assert.Equal(3 + 2 * Definitions.Config.EvolutionBoostFish, ids.Count);
-    }
-
-    [Fact]
-    public void DoubleIncomeDoublesTheEarningsOnlyUntilItEnds()
-    {
-        ModelFixture f = new ModelFixture();
-        f.Tick();
-        Assert.InRange(Earned(f, 10), 20, 20.5);
-        f.Model.Commands.BonusDoubleIncome(true);
-        Assert.InRange(Earned(f, 10), 40, 41);
-        f.Tick(Definitions.Config.SpecialDoubleDuration);
-        Assert.False(f.Data.IsBonusDoubleIncomeActive);
-        Assert.InRange(Earned(f, 10), 20, 20.5);
-    }
-
-    [Fact]
-    public void OfflineCoinsStopAtTheMaxHoursCountDoubleIncomeTwiceAndTheClaimFillsTheBufferByElapsedSteps()
-    {
-        ModelFixture.LoadDefinitions(true);
-        ServerTime.TimeOffset = 0;
-        ProgressData data = new ProgressData();
-        data.SetInitialData();
-        double now = ServerTime.GetTimestamp();
-        data.StartGameCounter = 1;
-        data.LastCoinsTimestamp = data.BonusDoubleIncomeStartTimestamp = now - 10 * 3600;
-        data.StageInstances[0].MutatorBufferSize = 1;
-        double coins = data.PlayerCoins;
-        ModelFixture f = new ModelFixture(data);
-        StageData stage = f.Data._GetStage(StageType.DEFAULT);
-        data.StageInstances[0].LastMutatorIncreaseTimestamp = now - 3.5 * stage.GetMutatorIncreaseTime();
-
-        double offline = 2 * (Definitions.Config.MaxOfflineHours * 3600 + Definitions.Config.SpecialDoubleDuration);
-        Assert.InRange(f.Data.OfflineCoins, offline - 0.1, offline + 0.1);
-        Assert.False(f.Data.OfflineCoinsConfirmed);
-        Assert.Equal(0, Earned(f, 10));
-        f.Model.Commands.ClaimOfflineCoins(true);
-        Assert.InRange(f.Data.PlayerCoins, coins + 2 * offline - 0.2, coins + 2 * offline + 0.2);
-        Assert.Equal(4, stage.MutatorBufferSize);
-        Assert.True(f.Data.OfflineCoinsConfirmed);
-        Assert.InRange(f.Saved.LastCoinsTimestamp, ServerTime.GetTimestamp() - 1, ServerTime.GetTimestamp());
     }
 }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 // The core loop run as a user runs it: the example on a script, its output and save read.
 public class CoreLoopTests
@@ -14,47 +15,6 @@ public class CoreLoopTests
     internal const string Bottom = "MainCanvas/MainScreen/BottomBar";
     internal const string Mutator = Bottom + "/MutatorBar";
     private const string TankTree = "tree " + Tank, Coins = "tree MainCanvas/MainScreen/TopBar/Coins/Text";
-
-    internal static double Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
-
-    // A save_v2.dat on one default stage with these fish, merged with the changes.
-    internal static void WriteSave(GameRun run, string ids, string changes = "{}")
-    {
-        JObject save = JObject.Parse("{DataVersion:1,PlayerId:'p',PlayerLevel:1,PlayerCoins:100,StatTotalCoins:100,MusicOn:true,"
-            + "EventInstances:[],GDPR:2,RewardedVideoCounter:1,UseNewCharacterDefinition:1,Language:'en'}");
-        save["LastCoinsTimestamp"] = Now;
-        save["StageInstances"] = JArray.Parse("[{Id:1,Type:0,EggEntityId:1,MutatorBufferSize:5,EntityIds:[" + ids + "]}]");
-        save["StageInstances"][0]["LastMutatorIncreaseTimestamp"] = Now;
-        save.Merge(JObject.Parse(changes), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Merge });
-        File.WriteAllText(run.SavePath, save.ToString());
-    }
-
-    internal static JObject Save(GameRun run) => JObject.Parse(File.ReadAllText(run.SavePath));
-
-    // What the nth run of a command printed.
-    internal static string After(string output, string command, int nth = 0)
-    {
-        int start = -1;
-        for (int i = 0; i <= nth; i++)
-        {
-            start = output.IndexOf("> " + command + "\n", start + 1, StringComparison.Ordinal);
-            Assert.True(start >= 0, "no output of " + command + " in\n" + output);
-        }
-        start += command.Length + 3;
-        int end = output.IndexOf("\n> ", start, StringComparison.Ordinal);
-        return end < 0 ? output.Substring(start) : output.Substring(start, end + 1 - start);
-    }
-
-    internal static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
-
-    // The x, y and width that each `pos PATH` printed.
-    internal static List<double[]> Positions(string output, string path)
-    {
-        return Regex.Matches(output, "^" + Regex.Escape(path) + " at (\\S+) (\\S+) \\S+ size (\\S+)", RegexOptions.Multiline)
-            .Select(m => new[] { Num(m.Groups[1].Value), Num(m.Groups[2].Value), Num(m.Groups[3].Value) }).ToList();
-    }
-
-    private static double Num(string text) => double.Parse(text, CultureInfo.InvariantCulture);
 
     [Fact]
     public void FirstStartFillsTheBarWritesTheSaveAndALaterStartLoadsIt()
@@ -78,7 +38,7 @@ public class CoreLoopTests
             Assert.Contains("Text: \"250 k\"", output);
             List<double[]> fish = Positions(output, Tank + "/EntityFish#0").Concat(Positions(output, Tank + "/EntityFish#1")).ToList();
             Assert.True(fish[0][0] != fish[1][0] || fish[2][0] != fish[3][0], "the fish did not swim");
-            JObject save = Save(run);
+            JObject save = run.Saved();
             Assert.Equal("[1,1,1]", save["StageInstances"][0]["EntityIds"].ToString(Newtonsoft.Json.Formatting.None));
             Assert.InRange((double)save["PlayerCoins"], 250000, 250100);
             Assert.Equal(1, (int)save["UseNewCharacterDefinition"]);
@@ -90,7 +50,7 @@ public class CoreLoopTests
             Assert.Equal(2, Count(output, "Gr: sprite=striped_minnow"));
             Assert.DoesNotContain("tiny_guppy", output);
             Assert.Contains("Text: \"777 k\"", output);
-            Assert.Equal(2, (int)Save(run)["StartGameCounter"]);
+            Assert.Equal(2, (int)run.Saved()["StartGameCounter"]);
         }
     }
 
@@ -108,7 +68,7 @@ public class CoreLoopTests
             Assert.Equal(2, Count(output, "sprite=clownfish"));
             Assert.False(File.Exists(old));
             Assert.True(File.Exists(old + ".old"));
-            JObject save = Save(run);
+            JObject save = run.Saved();
             Assert.Equal("old-player", (string)save["PlayerId"]);
             Assert.Equal(100, (double)save["PlayerCoins"]);
             Assert.Equal(40, (double)save["StatTotalCoins"]);
@@ -123,7 +83,7 @@ public class CoreLoopTests
         {
             run.SetConfig("generator_generates_each", 2.5);
             run.SetConfig("egg_generator_generates_each", 1000);
-            WriteSave(run, "1,1");
+            run.WriteSave("1,1");
             string output = run.Play("frames 40", "click " + Bottom, "click " + Bottom, TankTree, "wait 1.3", TankTree,
                 "click " + Bottom, "wait 1.5", "click " + Bottom, "wait 1.3", TankTree);
 
@@ -140,7 +100,7 @@ public class CoreLoopTests
     {
         using (GameRun run = new GameRun(false))
         {
-            WriteSave(run, "1,1", "{PlayerXp:9,StatTotalCoins:100000}");
+            run.WriteSave("1,1", "{PlayerXp:9,StatTotalCoins:100000}");
             string popup = "MainCanvas/Popups/NewFishPopup";
             string output = run.Play("frames 40", "tap " + Tank + "/EntityFish#0", "wait 1.5", TankTree, "tree " + popup,
                 "click " + popup + "/BottomBar/CloseButton", "frames 1", "tree MainCanvas", "wait 4.5");
@@ -155,7 +115,7 @@ public class CoreLoopTests
             string canvas = After(output, "tree MainCanvas");
             Assert.Contains("NewFishPopup (inactive)", canvas);
             Assert.Contains("Coin(Clone)", canvas);
-            JObject save = Save(run);
+            JObject save = run.Saved();
             Assert.Equal(2, (int)save["PlayerLevel"]);
             Assert.Equal(0, (int)save["PlayerXp"]);
             Assert.True((double)save["PlayerCoins"] > 20000, save.ToString());
@@ -168,7 +128,7 @@ public class CoreLoopTests
         using (GameRun run = new GameRun(false))
         {
             run.SetConfig("fish_taps_to_next_mutator_step", 4);
-            WriteSave(run, "1,2", "{PlayerCoins:0,StatTotalCoins:1000}");
+            run.WriteSave("1,2", "{PlayerCoins:0,StatTotalCoins:1000}");
             string output = run.Play("frames 40", Coins, "tap " + Tank + "/EntityFish#0", "tree MainCanvas", Coins, TankTree);
 
             Assert.Matches("Coin\\(Clone\\).*\n +Text: \"\\+50\"", After(output, "tree MainCanvas"));
@@ -185,7 +145,7 @@ public class CoreLoopTests
         {
             run.SetConfig("egg_generator_generates_each", 2);
             run.SetConfig("max_offline_hours", 0.002);
-            WriteSave(run, "37,37", "{StageInstances:[{Id:7,EggEntityId:37,MutatorBufferSize:2}]}");
+            run.WriteSave("37,37", "{StageInstances:[{Id:7,EggEntityId:37,MutatorBufferSize:2}]}");
             string output = run.Play("frames 40", "wait 1.1", Coins, "wait 1.1", Coins, "wait 3.5", TankTree, "wait 2.5", TankTree);
 
             Assert.NotEqual(After(output, Coins), After(output, Coins, 1));
@@ -193,7 +153,7 @@ public class CoreLoopTests
             Assert.True(Count(tank, "sprite=sparrow") + Count(tank, "Egg(Clone)") >= 4, tank);
             Assert.True(Count(tank, "EntityCoinsText(Clone)") >= 2, tank);
             Assert.Contains("Text: \"<color=#FFFFFF>5 T</color>\"", After(output, TankTree) + After(output, TankTree, 1));
-            JObject save = Save(run);
+            JObject save = run.Saved();
             Assert.Equal(5, (int)save["StageInstances"][0]["MutatorBufferSize"]);
             Assert.True(save["StageInstances"][0]["EntityIds"].Count() >= 3, save.ToString());
         }
@@ -204,7 +164,7 @@ public class CoreLoopTests
     {
         using (GameRun run = new GameRun(false))
         {
-            WriteSave(run, "1,1,1,2,3", "{PlayerCoins:1000,StatTotalCoins:1000,StageInstances:[{MutatorValue:4}]}");
+            run.WriteSave("1,1,1,2,3", "{PlayerCoins:1000,StatTotalCoins:1000,StageInstances:[{MutatorValue:4}]}");
             string output = run.Play("frames 40", "click " + Mutator, "frames 2", "tree " + Bottom, "wait 1.5", TankTree);
 
             string bar = After(output, "tree " + Bottom);
@@ -216,7 +176,7 @@ public class CoreLoopTests
             Assert.Equal(3, Count(tank, "sprite=striped_minnow"));
             Assert.Equal(1, Count(tank, "sprite=blue_tetra"));
 
-            WriteSave(run, "1", "{PlayerCoins:0,StatTotalCoins:1000,StageInstances:[{MutatorValue:1}]}");
+            run.WriteSave("1", "{PlayerCoins:0,StatTotalCoins:1000,StageInstances:[{MutatorValue:1}]}");
             output = run.Play("frames 40", "click " + Mutator, "frames 3", "tree " + Mutator);
             bar = After(output, "tree " + Mutator);
             Assert.Contains("Bar 1/5", bar);
@@ -232,7 +192,7 @@ public class CoreLoopTests
         {
             run.SetConfig("background_restart_time", 0.0003);
             run.SetConfig("egg_generator_generates_each", 1000);
-            WriteSave(run, "1,1");
+            run.WriteSave("1,1");
             string popup = "MainCanvas/Popups/DoubleRewardPopup";
             string output = run.Play("frames 40", "click " + Bottom, "wait 1.2", "pause", "wait 0.2", "resume", "frames 2", TankTree,
                 "pause", Coins, "wait 4", Coins, "resume", "frames 40", "tree " + popup, "click " + popup + "/BottomBar/CloseButton", "frames 2", Coins, TankTree);
@@ -244,7 +204,7 @@ public class CoreLoopTests
             Assert.Matches("^DoubleRewardPopup:", After(output, "tree " + popup));
             double paused = Num(Regex.Match(After(output, Coins), "\\d+").Value), collected = Num(Regex.Match(After(output, Coins, 2), "\\d+").Value);
             Assert.InRange(collected - paused, 12, 24);
-            Assert.Equal(Save(run)["StageInstances"][0]["EntityIds"].Count(), Count(After(output, TankTree, 1), "sprite=tiny_guppy"));
+            Assert.Equal(run.Saved()["StageInstances"][0]["EntityIds"].Count(), Count(After(output, TankTree, 1), "sprite=tiny_guppy"));
         }
     }
 
@@ -253,7 +213,7 @@ public class CoreLoopTests
     {
         using (GameRun run = new GameRun(false))
         {
-            WriteSave(run, "1,1", "{ActiveEvent:1,EventInstances:[{_Id:1,_Start:" + Now + ",_End:" + (Now + 86400)
+            run.WriteSave("1,1", "{ActiveEvent:1,EventInstances:[{_Id:1,_Start:" + Now + ",_End:" + (Now + 86400)
                 + ",_DefaultStageEntityIdAtEventStart:1,_LatestEntityDiscovered:1}],StageInstances:[{},{Id:1,Type:1,EggEntityId:1,MutatorBufferSize:5,EntityIds:[1,1]}]}");
             string bg = "Game/Stages/StagePrefab#0/CustomBg/Era1bg/";
             string sprite = "Game/Stages/StagePrefab#1/SpriteBg";

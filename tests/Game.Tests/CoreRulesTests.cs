@@ -1,4 +1,5 @@
 using Xunit;
+using static GameRun;
 using static CoreLoopTests;
 
 // The rules the core loop rests on, each seen through a game run from a hand-made save.
@@ -11,13 +12,13 @@ public class CoreRulesTests
     {
         using (GameRun run = new GameRun(false))
         {
-            WriteSave(run, "19,19", "{UseNewCharacterDefinition:" + useNew + ",StageInstances:[{Id:4,EggEntityId:19}]}");
+            run.WriteSave("19,19", "{UseNewCharacterDefinition:" + useNew + ",StageInstances:[{Id:4,EggEntityId:19}]}");
             string output = run.Play("frames 40", "tree Game/Stages");
 
             Assert.Contains(background + "(Clone)", output);
             Assert.Equal(2, Count(output, prefab + "(Clone)"));
             Assert.Equal(2, Count(output, "Gr: sprite=" + kind));
-            Assert.Equal(saved, (int)Save(run)["UseNewCharacterDefinition"]);
+            Assert.Equal(saved, (int)run.Saved()["UseNewCharacterDefinition"]);
         }
     }
 
@@ -29,7 +30,7 @@ public class CoreRulesTests
         using (GameRun run = new GameRun(false))
         {
             run.SetConfig("egg_generator_generates_each", 1000);
-            WriteSave(run, "1,2,3,4,5,6,1,2", "{PlayerLevel:" + level + "}");
+            run.WriteSave("1,2,3,4,5,6,1,2", "{PlayerLevel:" + level + "}");
             string output = run.Play("frames 40", "wait 1.2", "tree " + Bottom + "/Content/EggNormal", "click " + Bottom,
                 "frames 2", "tree " + Tank);
 
@@ -50,7 +51,7 @@ public class CoreRulesTests
     {
         using (GameRun run = new GameRun(false))
         {
-            WriteSave(run, "6", "{PlayerCoins:100000,StageInstances:[{EggEntityId:6}]}");
+            run.WriteSave("6", "{PlayerCoins:100000,StageInstances:[{EggEntityId:6}]}");
             string output = run.Play("frames 40", "tree MainCanvas/MainScreen/BottomBar", "click " + Mutator);
 
             Assert.Contains("MutatorBar (inactive)", output);

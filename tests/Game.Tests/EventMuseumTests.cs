@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static GameRun;
 
 // Game runs of the timed event, the museum, the tutorial and the settings, each from a save written here.
 public class EventMuseumTests
@@ -13,11 +14,6 @@ public class EventMuseumTests
     private const string Start = "frames 40";
     private const string Pop = "MainCanvas/Popups/";
     private const string Top = "MainCanvas/MainScreen/TopBar/";
-
-    private static JToken Data(string name)
-    {
-        return JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Definitions", name + ".json")))[name];
-    }
 
     private static List<JToken> Kinds(int era)
     {
@@ -27,16 +23,7 @@ public class EventMuseumTests
     private static List<JToken> EventKinds => Data("EventCharacters").Where(k => (int)k["event_id"] == 1).ToList();
 
     // The clock shift that puts the game a day into event 1's window.
-    private static double InEvent1()
-    {
-        DateTime start = DateTime.ParseExact((string)Data("Events")[0]["event_start"], "dd.MM.yyyy", CultureInfo.InvariantCulture);
-        return (start - DateTime.UtcNow).TotalSeconds + 86400;
-    }
-
-    private static double Now(double offset)
-    {
-        return (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds + offset;
-    }
+    private static double InEvent1() => EventStart(1) + 86400 - Now;
 
     private static JObject Stage(int type, int id, int egg, params int[] ids)
     {
@@ -45,42 +32,21 @@ public class EventMuseumTests
 
     private static JObject Event1(double offset, double start, double end, int latest)
     {
-        return new JObject { ["_Id"] = 1, ["_Start"] = Now(offset) + start, ["_End"] = Now(offset) + end, ["_DefaultStageEntityIdAtEventStart"] = 1, ["_LatestEntityDiscovered"] = latest };
+        return new JObject { ["_Id"] = 1, ["_Start"] = Now + offset + start, ["_End"] = Now + offset + end, ["_DefaultStageEntityIdAtEventStart"] = 1, ["_LatestEntityDiscovered"] = latest };
     }
 
-    private static JObject Save(GameRun run, double offset, int merges, JObject stage, JObject eventStage = null, JObject played = null)
+    private static void Save(GameRun run, double offset, int merges, JObject stage, JObject eventStage = null, JObject played = null)
     {
-        foreach (JObject s in new[] { stage, eventStage }.Where(s => s != null))
+        JArray stages = new JArray(new[] { stage, eventStage }.Where(s => s != null));
+        foreach (JToken s in stages)
         {
-            s["LastMutatorIncreaseTimestamp"] = Now(offset);
+            s["LastMutatorIncreaseTimestamp"] = Now + offset;
         }
-        JObject save = new JObject
+        run.WriteSave("", new JObject
         {
-            ["DataVersion"] = 1, ["PlayerId"] = "p", ["PlayerLevel"] = 1, ["PlayerCoins"] = 100.0, ["StatTotalCoins"] = 100.0,
-            ["LastCoinsTimestamp"] = Now(offset), ["MergeEntityCounter"] = merges, ["MusicOn"] = true, ["TimeOffset"] = offset,
-            ["StageInstances"] = new JArray(new[] { stage, eventStage }.Where(s => s != null)), ["UseNewCharacterDefinition"] = 1,
+            ["LastCoinsTimestamp"] = Now + offset, ["MergeEntityCounter"] = merges, ["TimeOffset"] = offset, ["StageInstances"] = stages,
             ["EventInstances"] = new JArray(new[] { played }.Where(s => s != null)), ["ActiveEvent"] = eventStage == null ? 0 : 1,
-            ["Language"] = "en", ["GDPR"] = 2,
-        };
-        File.WriteAllText(run.SavePath, save.ToString());
-        return save;
-    }
-
-    private static JObject Saved(GameRun run)
-    {
-        return JObject.Parse(File.ReadAllText(run.SavePath));
-    }
-
-    // What the script's `tree PATH` commands printed, in order.
-    private static List<string> Tree(string output, string path)
-    {
-        string command = "tree " + path + "\n";
-        return ("\n" + output).Split("\n> ").Where(c => c.StartsWith(command)).Select(c => c.Substring(command.Length)).ToList();
-    }
-
-    private static bool Active(string tree, string name)
-    {
-        return Regex.IsMatch(tree, "^\\s*" + Regex.Escape(name) + "(:.*)?$", RegexOptions.Multiline);
+        });
     }
 
     [Fact]
@@ -95,16 +61,16 @@ public class EventMuseumTests
             "click " + Pop + "NewEventPopup/BottomBar/PlayButton", "wait 2.5", "tree Game/TutorialHand",
             "click " + Top + "EventButton", "wait 1", "tree Game/TutorialHand", "tree Game/Stages", "wait 4");
 
-        Assert.True(Active(Tree(output, Pop + "NewEventPopup")[0], "NewEventPopup"), output);
-        string button = Tree(output, Top + "EventButton")[0];
+        Assert.True(Active(After(output, "tree " + Pop + "NewEventPopup"), "NewEventPopup"), output);
+        string button = After(output, "tree " + Top + "EventButton");
         Assert.True(Active(button, "EventButton"), output);
         Assert.Matches("Text: \"(3d 00:00:00|2d 23:59:..)\"", button);
-        List<string> hand = Tree(output, "Game/TutorialHand");
+        List<string> hand = Outputs(output, "tree Game/TutorialHand");
         Assert.True(Active(hand[0], "Hand") && !Active(hand[1], "Hand"), output);
-        string stages = Tree(output, "Game/Stages")[0];
+        string stages = After(output, "tree Game/Stages");
         Assert.Contains("StagePrefab(Clone)#0 (inactive)", stages);
         Assert.Contains("sprite=" + EventKinds[0]["graphics"], stages);
-        Assert.Equal(1, (int)Saved(run)["ActiveEvent"]);
+        Assert.Equal(1, (int)run.Saved()["ActiveEvent"]);
     }
 
     [Fact]
@@ -116,23 +82,23 @@ public class EventMuseumTests
         Save(run, offset, 100, Stage(0, 1, 1, 1, 1), Stage(1, 1, (int)EventKinds[0]["id"], last - 1, last - 1), Event1(offset, -60, 3 * 86400, last - 1));
         string output = run.Play(Start, "click " + Top + "EventButton", "wait 1",
             "tap Game/Stages/StagePrefab#1/EntityContainer/EntityFish#0", "wait 2", "tree " + Pop + "EventFinishedPopup", "wait 6");
-        string popup = Tree(output, Pop + "EventFinishedPopup")[0];
+        string popup = After(output, "tree " + Pop + "EventFinishedPopup");
         Assert.True(Active(popup, "EventFinishedPopup") && Active(popup, "Completed"), output);
-        JObject save = Saved(run);
+        JObject save = run.Saved();
         Assert.Equal(1, (int)save["EventInstances"][0]["_CompletedInStage"]);
 
         save["StartGameCounter"] = 0;
-        save["EventInstances"][0]["_End"] = Now(offset) - 1;
+        save["EventInstances"][0]["_End"] = Now + offset - 1;
         File.WriteAllText(run.SavePath, save.ToString());
         output = run.Play(Start, "tree " + Pop + "EventFinishedPopup", "tree Game/Stages",
             "click " + Pop + "EventFinishedPopup/BottomBar/CloseButton", "wait 3", "tree " + Pop + "NewEventPopup",
             "tree " + Top + "EventButton", "wait 4");
-        popup = Tree(output, Pop + "EventFinishedPopup")[0];
+        popup = After(output, "tree " + Pop + "EventFinishedPopup");
         Assert.True(Active(popup, "EventFinishedPopup") && !Active(popup, "Completed"), output);
-        Assert.DoesNotContain("StagePrefab(Clone)#1", Tree(output, "Game/Stages")[0]);
-        Assert.False(Active(Tree(output, Pop + "NewEventPopup")[0], "NewEventPopup"), output);
-        Assert.False(Active(Tree(output, Top + "EventButton")[0], "EventButton"), output);
-        save = Saved(run);
+        Assert.DoesNotContain("StagePrefab(Clone)#1", After(output, "tree Game/Stages"));
+        Assert.False(Active(After(output, "tree " + Pop + "NewEventPopup"), "NewEventPopup"), output);
+        Assert.False(Active(After(output, "tree " + Top + "EventButton"), "EventButton"), output);
+        save = run.Saved();
         Assert.Equal(0, (int)save["ActiveEvent"]);
         Assert.Single(save["StageInstances"]);
     }
@@ -149,9 +115,9 @@ public class EventMuseumTests
         string output = run.Play(Start, "click " + Top + "EventButton", "wait 1", "click MainCanvas/MainScreen/BottomBar/MutatorBar", "wait 2",
             "tree " + Pop + "EventFinishedPopup", "wait 4");
 
-        string popup = Tree(output, Pop + "EventFinishedPopup")[0];
+        string popup = After(output, "tree " + Pop + "EventFinishedPopup");
         Assert.True(Active(popup, "EventFinishedPopup") && Active(popup, "Completed"), output);
-        Assert.Equal(1, (int)Saved(run)["EventInstances"][0]["_CompletedInStage"]);
+        Assert.Equal(1, (int)run.Saved()["EventInstances"][0]["_CompletedInStage"]);
     }
 
     [Fact]
@@ -168,18 +134,18 @@ public class EventMuseumTests
             "click " + Pop + "MuseumFishInfoPopup/BottomBar/CloseButton", "click " + screen + "/BackButton", "wait 1",
             "tree Game", "tree " + screen, "wait 4");
 
-        List<string> museum = Tree(output, "Game/Museum");
-        List<string> screens = Tree(output, screen);
+        List<string> museum = Outputs(output, "tree Game/Museum");
+        List<string> screens = Outputs(output, "tree " + screen);
         Assert.Equal(new[] { 2, Kinds(1).Count, 3 }, museum.Select(t => Regex.Matches(t, "EntityFish").Count));
         Assert.Contains("Era2bg", museum[0]);
         Assert.True(Active(museum[2], "Bg") && !Active(museum[2], "BgParallax"), output);
         Assert.False(Active(screens[1], "PrevButton") || Active(screens[2], "NextButton"), output);
-        string info = Tree(output, Pop + "MuseumFishInfoPopup")[0];
+        string info = After(output, "tree " + Pop + "MuseumFishInfoPopup");
         Assert.True(Active(info, "MuseumFishInfoPopup"), output);
         JToken kind = EventKinds.Single(k => info.Contains("FishName: \"" + k["name"] + "\""));
         Assert.Contains("FishIcon: sprite=" + kind["graphics"], info);
-        Assert.False(Active(Tree(output, "Game")[0], "Museum") || Active(screens[3], "MuseumScreen"), output);
-        Assert.Equal(1, (int)Saved(run)["MuseumOpenCounter"]);
+        Assert.False(Active(After(output, "tree Game"), "Museum") || Active(screens[3], "MuseumScreen"), output);
+        Assert.Equal(1, (int)run.Saved()["MuseumOpenCounter"]);
     }
 
     [Fact]
@@ -190,9 +156,9 @@ public class EventMuseumTests
         Save(run, 0, 0, Stage(0, 1, 1, 1, 1));
         string output = run.Play(Start, "wait 2", "tree Game/TutorialHand", "tap Game/TutorialHand/Hand", "frames 2",
             "tree Game/TutorialHand", "wait 1", "tree Game/Stages");
-        List<string> hand = Tree(output, "Game/TutorialHand");
+        List<string> hand = Outputs(output, "tree Game/TutorialHand");
         Assert.True(Active(hand[0], "Hand") && !Active(hand[1], "Hand"), output);
-        Assert.Contains("sprite=" + Kinds(1)[1]["graphics"], Tree(output, "Game/Stages")[0]);
+        Assert.Contains("sprite=" + Kinds(1)[1]["graphics"], After(output, "tree Game/Stages"));
 
         // A tank with no pair: the generator while it has room, nothing once full, the mutator while affordable.
         int max = Kinds(1).Count;
@@ -200,11 +166,11 @@ public class EventMuseumTests
         string[] script = { Start, "wait 2", "tree Game/TutorialHand", "click MainCanvas/MainScreen/BottomBar", "wait 2.5", "tree Game/TutorialHand" };
         Save(run, 0, 0, Stage(0, 1, max, full.Skip(1).ToArray()));
         output = run.Play(script);
-        hand = Tree(output, "Game/TutorialHand");
+        hand = Outputs(output, "tree Game/TutorialHand");
         Assert.True(Active(hand[0], "Hand") && !Active(hand[1], "Hand"), output);
         Save(run, 0, 0, Stage(0, 1, max - 1, full));
         output = run.Play(script);
-        Assert.True(Active(Tree(output, "Game/TutorialHand")[0], "Hand"), output);
+        Assert.True(Active(After(output, "tree Game/TutorialHand"), "Hand"), output);
     }
 
     [Fact]
@@ -216,7 +182,7 @@ public class EventMuseumTests
         string output = run.Play(Start, "click " + Top + "HelpButton", "frames 2", "tree " + popup, "wait 6", "tree " + popup,
             "wait 4", "tree " + popup, "wait 4", "tree " + popup, "click " + popup + "/CloseButton", "wait 4", "tree " + popup);
 
-        List<string> trees = Tree(output, popup);
+        List<string> trees = Outputs(output, "tree " + popup);
         Assert.Equal(new[] { "Text1", "Text2", "Text3", "Text1", "Text1" },
             trees.Select(t => string.Concat(new[] { "Text1", "Text2", "Text3" }.Where(n => Active(t, n)))));
         Assert.False(Active(trees[4], "TutorialHelpPopup"), output);
@@ -237,11 +203,11 @@ public class EventMuseumTests
             "tree " + title, music, "wait 6");
 
         Assert.Equal(new[] { "playing music", "stopped music", "stopped music", "playing music" },
-            Tree(output, "MainApp").Select(t => Regex.Match(t, "MainApp: (.*)").Groups[1].Value));
+            Outputs(output, "tree MainApp").Select(t => Regex.Match(t, "MainApp: (.*)").Groups[1].Value));
         JToken text = Data("Localizations").Single(l => (int)l["id"] == 125);
         Assert.Equal(new[] { ((string)text["en"]).ToUpper(), ((string)text["de"]).ToUpper(), (string)text["ar"] },
-            Tree(output, title).Select(t => Regex.Match(t, "Text: \"(.*)\"").Groups[1].Value));
-        JObject save = Saved(run);
+            Outputs(output, "tree " + title).Select(t => Regex.Match(t, "Text: \"(.*)\"").Groups[1].Value));
+        JObject save = run.Saved();
         Assert.False((bool)save["MusicOn"]);
         Assert.Equal("ar", (string)save["Language"]);
     }

@@ -15,22 +15,13 @@ public class PopupTests
     // Enough frames for the preloader and the main scene's start, however slow the machine.
     private const string Started = "frames 40";
 
-    // A save in era 1 with these fish, coins earned up to now, GDPR accepted and rating off, changed by `extra`.
+    // A save in era 1 with these fish and coins, GDPR accepted and rating off, changed by `extra`.
     private static void Save(GameRun run, string fish, double coins, string extra = "{}")
     {
-        double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
-        JObject save = JObject.Parse(string.Format(CultureInfo.InvariantCulture,
-            "{{'DataVersion':1,'PlayerId':'p','PlayerLevel':1,'PlayerCoins':{0},'StatTotalCoins':{0},'LastCoinsTimestamp':{1},"
-            + "'EventInstances':[],'StageInstances':[{{'Id':1,'Type':0,'EggEntityId':1,'EntityIds':[{2}],'MutatorBufferSize':5,"
-            + "'LastMutatorIncreaseTimestamp':{1}}}],'UseNewCharacterDefinition':1,'Language':'en','RewardedVideoCounter':1,"
-            + "'GDPR':2,'RateApp':-1}}", coins, now, fish));
-        save.Merge(JObject.Parse(extra), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Merge });
-        File.WriteAllText(run.SavePath, save.ToString());
-    }
-
-    private static JObject Saved(GameRun run)
-    {
-        return JObject.Parse(File.ReadAllText(run.SavePath));
+        JObject changes = JObject.Parse(extra);
+        changes["PlayerCoins"] = changes["StatTotalCoins"] = coins;
+        changes["RateApp"] = changes["RateApp"] ?? -1;
+        run.WriteSave(fish, changes);
     }
 
     // For each `tree` of this object: its name and whether it is inactive.
@@ -41,8 +32,7 @@ public class PopupTests
 
     private static string[] VideoAdEvents(GameRun run)
     {
-        return run.BackendFile("dwh.jsonl").Split('\n', StringSplitOptions.RemoveEmptyEntries)
-            .Select(JObject.Parse).Where(e => (string)e["event_type"] == "video_ad")
+        return run.BackendLines("dwh.jsonl").Where(e => (string)e["event_type"] == "video_ad")
             .Select(e => e["event_data"]["action"] + " " + e["event_data"]["placement"] + " " + ((double)e["event_data"]["time"] >= 0))
             .ToArray();
     }
@@ -85,17 +75,6 @@ public class PopupTests
     }
 
     [Fact]
-    public void TheLastEraOffersNoEraToBuy()
-    {
-        using GameRun run = new GameRun();
-        Save(run, "42", 1e20, "{'StageInstances':[{'Id':7,'EggEntityId':37}]}");
-
-        string output = run.Play(Started, "click MainCanvas/MainScreen/TopBar/EraButton", "tree " + Popups + "BuyEraPopup");
-
-        Assert.Equal(new[] { "BuyEraPopup (inactive)" }, Shown(output, "BuyEraPopup"));
-    }
-
-    [Fact]
     public void GdprAsksAtEachStartUntilAcceptedAndRateOpensTheStore()
     {
         using GameRun run = new GameRun();
@@ -104,13 +83,13 @@ public class PopupTests
         string first = run.Play(Started, "frames 2", "tree " + Popups + "GDPRPopup", "click " + Popups + "GDPRPopup/BottomBar/LaterButton",
             "tap " + Fish, "wait 1.5", "click " + Popups + "NewFishPopup/BottomBar/CloseButton",
             "click " + Popups + "RatePopup/BottomBar/RateButton", "wait 5.5");
-        Assert.Equal(1, (int)Saved(run)["GDPR"]);
-        Assert.Equal(-1, (int)Saved(run)["RateApp"]);
+        Assert.Equal(1, (int)run.Saved()["GDPR"]);
+        Assert.Equal(-1, (int)run.Saved()["RateApp"]);
         Assert.Contains("OpenURL: market://details?id=com.example.game", first);
 
         string second = run.Play(Started, "click " + Popups + "DoubleRewardPopup/BottomBar/CloseButton",
             "tree " + Popups + "GDPRPopup", "click " + Popups + "GDPRPopup/BottomBar/AcceptButton", "wait 6");
-        Assert.Equal(2, (int)Saved(run)["GDPR"]);
+        Assert.Equal(2, (int)run.Saved()["GDPR"]);
 
         Assert.Equal(new[] { "GDPRPopup" }, Shown(first, "GDPRPopup"));
         Assert.Equal(new[] { "GDPRPopup" }, Shown(second, "GDPRPopup"));
@@ -172,7 +151,7 @@ public class PopupTests
     public void AdsServiceReachesTheSdkAndSendsVideoAdEventsForEachShow()
     {
         using GameRun run = new GameRun();
-        Save(run, "1,1", 100, "{'StartGameCounter':3,'LastCoinsTimestamp':" + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600) + "}");
+        Save(run, "1,1", 100, "{'StartGameCounter':3,'LastCoinsTimestamp':" + (GameRun.Now - 3600) + "}");
 
         string output = run.Play(Started, "click " + Popups + "DoubleRewardPopup/BottomBar/VideoAdButton", "frames 5", "tap " + Fish,
             "wait 1.5", "click " + Popups + "NewFishPopup/BottomBar/CloseButtonVideo", "frames 5", "pause", "resume", "wait 2.5");

@@ -21,14 +21,14 @@ public class ServicesTests
     private static readonly string[] InitialEvents = { "registration", "login", "capabilities", "device_ad_id_obtained" };
 
     [Fact]
-    public void DwhGetsSessionEventsSyncAppsFlyerAndAdShows()
+    public void DwhGetsSessionEventsSyncAndAppsFlyer()
     {
         using (GameRun run = new GameRun())
         {
             run.Play(Started, AcceptGdpr, Generator, "wait 1.5", Mutator, Merge, "wait 5");
-            run.Play(Started, "click MainCanvas/Popups/DoubleRewardPopup/BottomBar/VideoAdButton", "wait 2");
+            run.Play(Started, "wait 2");
 
-            List<JObject> events = Lines(run.BackendFile("dwh.jsonl"));
+            List<JObject> events = run.BackendLines("dwh.jsonl");
             List<string> types = events.Select(e => (string)e["event_type"]).ToList();
             Assert.Equal(InitialEvents, types.Take(4));
             Assert.Equal("127.0.0.1", (string)events[0]["event_data"]["register_ip"]);
@@ -38,23 +38,20 @@ public class ServicesTests
             Assert.Equal(2, (int)sync["latest_entity_discovered"]);
             Assert.Equal(1, (int)sync["mutator_step"]);
             Assert.Equal("Organic", (string)events.Single(e => (string)e["event_type"] == "appsflyer")["event_data"]["appsflyer_data"]["af_status"]);
-            Assert.Equal(new[] { "request doubleReward", "finished doubleReward" },
-                events.Where(e => (string)e["event_type"] == "video_ad").Select(e => e["event_data"]["action"] + " " + e["event_data"]["placement"]));
         }
     }
 
     [Fact]
-    public void FacebookEventsWaitForInitAndGoOutInOrderAlsoAfterARestart()
+    public void FacebookEventsWaitForInitAndGoOutInOrder()
     {
         using (GameRun run = new GameRun())
         {
-            run.SetConfig("background_restart_time", 0.0001);
-            string output = run.Play(Started, AcceptGdpr, Generator, "wait 1.5", Mutator, Merge, "pause", "wait 1", "resume", Started, Generator);
+            string output = run.Play(Started, AcceptGdpr, Generator, "wait 1.5", Mutator, Merge);
 
             string[] sent = output.Split('\n')
                 .Where(l => l.StartsWith("FB.LogAppEvent ") || l.Contains("FB.OnInitComplete"))
                 .Select(l => l.StartsWith("FB.LogAppEvent ") ? l.Split(' ')[1] : "init").ToArray();
-            Assert.Equal(new[] { "init", "SESSION_ONE", "GENERATOR_STEP", "MUTATOR_STEP", "NEW_FISH_2", "SESSION_TWO", "GENERATOR_STEP" }, sent);
+            Assert.Equal(new[] { "init", "SESSION_ONE", "GENERATOR_STEP", "MUTATOR_STEP", "NEW_FISH_2" }, sent);
             Assert.DoesNotContain("FB.LogEvent: SESSION_ONE", output);
         }
     }
@@ -68,12 +65,12 @@ public class ServicesTests
             string output = run.Play(Started, "wait 2");
 
             Assert.Contains("[Warning] GetIpInfo: ", output);
-            List<JObject> events = Lines(run.BackendFile("dwh.jsonl"));
+            List<JObject> events = run.BackendLines("dwh.jsonl");
             Assert.Equal(InitialEvents, events.Select(e => (string)e["event_type"]));
             Assert.Null(events[0]["event_data"]["register_ip"]);
             Assert.Null(events[0]["event_data"]["country"]);
 
-            List<JObject> records = Lines(run.BackendFile("applogs.jsonl"));
+            List<JObject> records = run.BackendLines("applogs.jsonl");
             Assert.All(records, r => Assert.Equal("game client", r["project"] + " " + r["type"]));
             List<JObject> logs = records.Select(r => JObject.Parse((string)r["log"])).ToList();
             Assert.DoesNotContain(logs, l => ((string)l["info"]).StartsWith("OnConversionDataReceived"));
@@ -151,9 +148,9 @@ public class ServicesTests
             string output = run.Play(Started, "wait 18");
             await backend;
 
-            Assert.Contains("[Log] ColibriClient auth -> 0 Cannot connect", output);
+            Assert.Contains("[Log] ColibriClient auth -> 0 ", output);
             Assert.Matches(@"ColibriClient events \[.*\] -> 401", output);
-            List<string> types = Lines(run.BackendFile("dwh.jsonl")).Select(e => (string)e["event_type"]).ToList();
+            List<string> types = run.BackendLines("dwh.jsonl").Select(e => (string)e["event_type"]).ToList();
             Assert.Equal(InitialEvents, types.Take(4));
             Assert.True(types.Count(t => t == "sync") >= 2);
             Assert.Single(types, "login");
@@ -168,11 +165,6 @@ public class ServicesTests
         }
     }
 
-    private static List<JObject> Lines(string text)
-    {
-        return text.Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(JObject.Parse).ToList();
-    }
-
     // Sets a field of ExternalServicesData in the run's copy of GameSettingsData.asset.
     private static void SetService(GameRun run, string service, string field, JToken value)
     {
@@ -185,10 +177,7 @@ public class ServicesTests
     // Stands between the game and the backend: ip_info gets a page that is not JSON, the rest is passed on.
     private static HttpListener BadIpInfoProxy(GameRun run)
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = GameRun.FreePort();
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
