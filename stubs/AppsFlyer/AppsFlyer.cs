@@ -32,7 +32,7 @@ public class AppsFlyer
         });
     }
 
-    public static string getAppsFlyerId()
+    private static string getAppsFlyerId()
     {
         string path = Path.Combine(Application.persistentDataPath, "appsflyer_id");
         if (File.Exists(path))

@@ -6,7 +6,7 @@ public class AppsFlyerTrackerCallbacks : MonoBehaviour
 {
     public static event Action<string, string> ConversionDataReceivedEvent;
 
-    public void didReceiveConversionData(string appsFlyerId, string conversionData)
+    internal void didReceiveConversionData(string appsFlyerId, string conversionData)
     {
         Console.WriteLine("AppsFlyerTrackerCallbacks.didReceiveConversionData " + conversionData);
         if (ConversionDataReceivedEvent != null)

@@ -10,7 +10,7 @@ namespace DG.Tweening
         private static readonly List<Tween> _tweens = new List<Tween>();
         private static bool _hooked;
 
-        public static void Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
+        public static void Init(bool? recycleAllByDefault, bool? useSafeMode, LogBehaviour? logBehaviour)
         {
             Hook();
         }
@@ -39,21 +39,21 @@ namespace DG.Tweening
             });
         }
 
-        public static int Kill(object targetOrId, bool complete = false)
+        public static int Kill(object targetOrId)
         {
             int count = 0;
             foreach (var tween in _tweens.ToArray())
             {
                 if (tween.active && ReferenceEquals(tween.target, targetOrId) && targetOrId != null)
                 {
-                    tween.Kill(complete);
+                    tween.Kill();
                     count++;
                 }
             }
             return count;
         }
 
-        public static void Clear(bool destroy = false)
+        public static void Clear(bool destroy)
         {
             foreach (var tween in _tweens)
             {

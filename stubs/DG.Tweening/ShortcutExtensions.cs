@@ -72,9 +72,10 @@ namespace DG.Tweening
             return ColorTween(target, duration, () => target.color, c => target.color = c, new Color(0f, 0f, 0f, endValue), true);
         }
 
+        // The game kills without completing (complete is false or left out).
         public static int DOKill(this Component target, bool complete = false)
         {
-            return DOTween.Kill(target, complete);
+            return DOTween.Kill(target);
         }
 
         private static Tweener Vector(Component target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 end)

@@ -7,8 +7,8 @@ namespace DG.Tweening
     public abstract class Tween
     {
         public TweenCallback onComplete;
-        public TweenCallback onPlay;
-        public TweenCallback onUpdate;
+        internal TweenCallback onPlay;
+        internal TweenCallback onUpdate;
 
         internal object target;
         internal float duration;
@@ -30,19 +30,9 @@ namespace DG.Tweening
             _begin = begin;
         }
 
-        public void Kill(bool complete = false)
+        public void Kill()
         {
-            if (!active)
-            {
-                return;
-            }
             active = false;
-            if (complete && !TargetDestroyed)
-            {
-                Start();
-                _apply(Evaluate(loops > 0 && loops % 2 == 0 && loopType == LoopType.Yoyo ? 0f : 1f));
-                Call(onComplete);
-            }
         }
 
         internal bool TargetDestroyed

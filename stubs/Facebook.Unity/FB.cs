@@ -1,6 +1,5 @@
 // Stand-in for Facebook.Unity.FB (Facebook SDK): initializes on the next frame, prints app events.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -14,7 +13,7 @@ namespace Facebook.Unity
             get { return false; }
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
+        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
             Console.WriteLine("FB.Init");
             Engine.Post(() =>
@@ -30,7 +29,7 @@ namespace Facebook.Unity
             Console.WriteLine("FB.ActivateApp");
         }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        public static void LogAppEvent(string logEvent, float? valueToSum)
         {
             Console.WriteLine($"FB.LogAppEvent {logEvent} {valueToSum}");
         }

@@ -1,29 +1,31 @@
-// Stand-in for the OneSignal push SDK: log levels, the init builder and the in-focus display option.
+// Stand-in for the OneSignal push SDK: the log level, the init builder and the in-focus display option, printed.
 using System;
 
 public class OneSignal
 {
     public enum LOG_LEVEL
     {
-        NONE, FATAL, ERROR, WARN, INFO, DEBUG, VERBOSE
+        INFO
     }
 
     public enum OSInFocusDisplayOption
     {
-        None, InAppAlert, Notification
+        Notification
     }
 
     public delegate void NotificationOpened(OSNotificationOpenedResult result);
 
     public class UnityBuilder
     {
-        public string appID;
-        public string googleProjectNumber;
-        public NotificationOpened notificationOpenedDelegate;
+        private readonly string appID;
+
+        internal UnityBuilder(string appID)
+        {
+            this.appID = appID;
+        }
 
         public UnityBuilder HandleNotificationOpened(NotificationOpened inNotificationOpenedDelegate)
         {
-            notificationOpenedDelegate = inNotificationOpenedDelegate;
             return this;
         }
 
@@ -33,16 +35,9 @@ public class OneSignal
         }
     }
 
-    private static OSInFocusDisplayOption _inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
-
     public static OSInFocusDisplayOption inFocusDisplayType
     {
-        get { return _inFocusDisplayType; }
-        set
-        {
-            _inFocusDisplayType = value;
-            Console.WriteLine("OneSignal.inFocusDisplayType " + value);
-        }
+        set { Console.WriteLine("OneSignal.inFocusDisplayType " + value); }
     }
 
     public static void SetLogLevel(LOG_LEVEL inLogLevel, LOG_LEVEL inVisualLevel)
@@ -50,8 +45,8 @@ public class OneSignal
         Console.WriteLine($"OneSignal.SetLogLevel {inLogLevel} {inVisualLevel}");
     }
 
-    public static UnityBuilder StartInit(string appID, string googleProjectNumber = null)
+    public static UnityBuilder StartInit(string appID)
     {
-        return new UnityBuilder { appID = appID, googleProjectNumber = googleProjectNumber };
+        return new UnityBuilder(appID);
     }
 }

@@ -5,6 +5,8 @@ namespace Spine
 {
     public class AnimationState
     {
+        private const float Duration = 1f;
+
         public delegate void TrackEntryDelegate(TrackEntry trackEntry);
 
         public event TrackEntryDelegate Complete;
@@ -17,12 +19,12 @@ namespace Spine
             {
                 _tracks.Add(null);
             }
-            var entry = new TrackEntry { Animation = new Animation(animationName), Loop = loop, TrackIndex = trackIndex };
+            var entry = new TrackEntry { Loop = loop };
             _tracks[trackIndex] = entry;
             return entry;
         }
 
-        public TrackEntry GetCurrent(int trackIndex)
+        internal TrackEntry GetCurrent(int trackIndex)
         {
             return trackIndex < _tracks.Count ? _tracks[trackIndex] : null;
         }
@@ -43,10 +45,9 @@ namespace Spine
                 {
                     continue;
                 }
-                float duration = entry.Animation.Duration;
-                int before = (int)(entry.TrackTime / duration);
+                int before = (int)(entry.TrackTime / Duration);
                 entry.TrackTime += delta;
-                int after = (int)(entry.TrackTime / duration);
+                int after = (int)(entry.TrackTime / Duration);
                 if (after > before && (entry.Loop || before == 0) && Complete != null)
                 {
                     Complete(entry);
@@ -57,9 +58,7 @@ namespace Spine
 
     public class TrackEntry
     {
-        public Animation Animation { get; internal set; }
-        public bool Loop { get; set; }
-        public int TrackIndex { get; internal set; }
-        public float TrackTime { get; internal set; }
+        internal bool Loop;
+        internal float TrackTime;
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         private Action<AsyncOperation> _completed;
 
-        protected internal AsyncOperation()
+        internal AsyncOperation()
         {
         }
 

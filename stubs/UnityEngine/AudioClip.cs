@@ -3,6 +3,6 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length = 1f;
+        internal float length = 1f;
     }
 }

@@ -41,7 +41,7 @@ namespace UnityEngine
         {
             if (oneShot == null)
             {
-                Debug.LogError("PlayOneShot was called with a null AudioClip.");
+                Debug.LogError("AudioSource.PlayOneShot: no clip given");
                 return;
             }
             lastClip = oneShot;

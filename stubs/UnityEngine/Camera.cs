@@ -1,10 +1,9 @@
-// Stand-in for UnityEngine.Camera (Unity engine): an orthographic camera over a 1080 x 1920 screen.
+// Stand-in for UnityEngine.Camera (Unity engine): an orthographic camera (5 units half-height) over a 1080 x 1920 screen.
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
-        public float orthographicSize = 5f;
+        private const float OrthographicSize = 5f;
 
         public static Camera main
         {
@@ -23,7 +22,7 @@ namespace UnityEngine
 
         private float PixelsPerUnit
         {
-            get { return Screen.height / (2f * orthographicSize); }
+            get { return Screen.height / (2f * OrthographicSize); }
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)

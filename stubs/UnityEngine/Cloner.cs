@@ -16,7 +16,7 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (original == null || source == null)
             {
-                throw new ArgumentException("The Object you want to instantiate is null or not a GameObject or Component.");
+                throw new ArgumentException("Instantiate: no GameObject or Component to copy");
             }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject clone;

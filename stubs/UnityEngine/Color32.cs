@@ -1,27 +1,7 @@
-// Stand-in for UnityEngine.Color32 (Unity engine): an RGBA colour of bytes.
-using System;
-
+// Stand-in for UnityEngine.Color32 (Unity engine): the colour type of the game's mesh buffers; nothing of it is used.
 namespace UnityEngine
 {
-    [Serializable]
     public struct Color32
     {
-        public byte r;
-        public byte g;
-        public byte b;
-        public byte a;
-
-        public Color32(byte r, byte g, byte b, byte a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
-        }
     }
 }

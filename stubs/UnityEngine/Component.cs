@@ -25,7 +25,7 @@ namespace UnityEngine
             return Owner.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             return Owner.GetComponent(type);
         }
@@ -35,19 +35,14 @@ namespace UnityEngine
             return Owner.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            return Owner.GetComponentInChildren<T>(includeInactive);
+            return Owner.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
-            return Owner.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            Owner.SendMessage(methodName);
+            return Owner.GetComponentsInChildren<T>();
         }
 
         internal virtual bool IsEnabled

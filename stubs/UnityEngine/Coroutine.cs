@@ -1,13 +1,12 @@
-// Stand-in for UnityEngine.Coroutine (Unity engine): a running coroutine, its stack of nested iterators and what it waits for.
+// Stand-in for UnityEngine.Coroutine (Unity engine): a running coroutine, its iterator and what it waits for.
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
+        internal readonly IEnumerator Routine;
         internal object Waiting;
         internal int ResumeFrame;
         internal float ResumeTime;
@@ -16,7 +15,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Stack.Push(routine);
+            Routine = routine;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace UnityEngine
 
         private static string ToText(object message)
         {
-            return message == null ? "Null" : message.ToString();
+            return message == null ? "null" : message.ToString();
         }
 
         private static void Write(LogType type, string prefix, string condition, string stackTrace, string printed = null)

@@ -11,6 +11,6 @@ namespace UnityEngine
             this.order = order;
         }
 
-        public int order { get; private set; }
+        internal int order { get; private set; }
     }
 }

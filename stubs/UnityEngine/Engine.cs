@@ -210,37 +210,25 @@ namespace UnityEngine
 
         private static void Step(Coroutine co)
         {
-            while (co.Stack.Count > 0)
+            bool moved;
+            try
             {
-                IEnumerator top = co.Stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    break;
-                }
-                if (!moved)
-                {
-                    co.Stack.Pop();
-                    continue;
-                }
-                object current = top.Current;
-                if (current is IEnumerator nested)
-                {
-                    co.Stack.Push(nested);
-                    continue;
-                }
-                co.Waiting = current;
-                co.ResumeFrame = FrameCount + 1;
-                co.ResumeTime = current is WaitForSeconds w ? Time.time + w.Seconds : 0f;
+                moved = co.Routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                moved = false;
+            }
+            if (!moved)
+            {
+                co.Done = true;
                 return;
             }
-            co.Stack.Clear();
-            co.Done = true;
+            object current = co.Routine.Current;
+            co.Waiting = current;
+            co.ResumeFrame = FrameCount + 1;
+            co.ResumeTime = current is WaitForSeconds w ? Time.time + w.Seconds : 0f;
         }
 
         private static void RunCoroutines()
@@ -252,7 +240,7 @@ namespace UnityEngine
                     co.Done = true;
                 }
                 else if (FrameCount >= co.ResumeFrame && Time.time >= co.ResumeTime
-                    && !(co.Waiting is AsyncOperation op && !op.isDone) && !(co.Waiting is Coroutine inner && !inner.Done))
+                    && !(co.Waiting is AsyncOperation op && !op.isDone))
                 {
                     Step(co);
                 }
@@ -282,24 +270,12 @@ namespace UnityEngine
                 }
                 Roots.Remove(go);
             }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted: destroy the GameObject.");
-            }
             else if (obj is Component c)
             {
                 SetLive(c, false);
-                if (c.Awoken)
-                {
-                    Call(c, "OnDestroy");
-                }
                 c.Destroyed = true;
                 c.Owner.Components.Remove(c);
                 Awoken.Remove(c);
-            }
-            else
-            {
-                obj.Destroyed = true;
             }
         }
 
@@ -319,10 +295,6 @@ namespace UnityEngine
         {
             foreach (Component c in go.Components.ToArray())
             {
-                if (c.Awoken && !c.Destroyed)
-                {
-                    Call(c, "OnDestroy");
-                }
                 c.Destroyed = true;
                 Awoken.Remove(c);
             }
@@ -360,7 +332,6 @@ namespace UnityEngine
                     Guard(handler);
                 }
             }
-            RunMessage("LateUpdate");
             for (int i = 0; i < DestroyQueue.Count; i++)
             {
                 if (DestroyQueue[i].Value <= Time.time)

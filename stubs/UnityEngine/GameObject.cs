@@ -12,7 +12,7 @@ namespace UnityEngine
         private bool _activeSelf = true;
         private readonly RectTransform _transform;
 
-        public GameObject() : this("New Game Object")
+        public GameObject() : this("GameObject")
         {
         }
 
@@ -69,7 +69,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type componentType)
+        internal Component AddComponent(Type componentType)
         {
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
@@ -95,7 +95,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in Components)
             {
@@ -107,7 +107,7 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
+        internal T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
             foreach (Component c in Components)
@@ -120,27 +120,27 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        internal T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> list = new List<T>();
-            Collect(this, includeInactive, list);
+            Collect(this, list);
             return list.ToArray();
         }
 
-        private static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
+        private static void Collect<T>(GameObject go, List<T> list)
         {
             list.AddRange(go.GetComponents<T>());
             foreach (Transform child in go._transform.Children)
             {
-                if (includeInactive || child.gameObject.activeSelf)
+                if (child.gameObject.activeSelf)
                 {
-                    Collect(child.gameObject, includeInactive, list);
+                    Collect(child.gameObject, list);
                 }
             }
         }

@@ -29,13 +29,13 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return button == 0 && Current.Count > 0 && Current[0].phase != TouchPhase.Ended && Current[0].phase != TouchPhase.Canceled;
+            return button == 0 && Current.Count > 0 && Current[0].phase != TouchPhase.Ended;
         }
 
         internal static void SetTouch(Vector2 position, TouchPhase phase)
         {
             Current.Clear();
-            Current.Add(new Touch { fingerId = 0, position = position, phase = phase });
+            Current.Add(new Touch { position = position, phase = phase });
             mouse = position;
         }
 

@@ -18,27 +18,17 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json)
         {
-            return (T)FromJson(json, typeof(T));
+            return Parse(json).ToObject<T>(Plain);
         }
 
-        public static object FromJson(string json, Type type)
-        {
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            }
-            return Parse(json).ToObject(type, Plain);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint = false)
+        public static string ToJson(object obj)
         {
             if (obj == null)
             {
                 return "";
             }
             StringWriter text = new StringWriter();
-            JsonTextWriter writer = new JsonTextWriter(text) { Formatting = prettyPrint ? Formatting.Indented : Formatting.None, Indentation = 4 };
-            Plain.Serialize(writer, obj);
+            Plain.Serialize(new JsonTextWriter(text), obj);
             return text.ToString();
         }
 
@@ -46,7 +36,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrWhiteSpace(json))
             {
-                throw new ArgumentException("JSON parse error: The document is empty.");
+                throw new ArgumentException("bad JSON: the text is empty");
             }
             JToken token;
             try
@@ -57,17 +47,17 @@ namespace UnityEngine
                 {
                     if (reader.TokenType != JsonToken.Comment)
                     {
-                        throw new ArgumentException("JSON parse error: The document root must not be followed by other values.");
+                        throw new ArgumentException("bad JSON: more text after the object");
                     }
                 }
             }
             catch (JsonException e)
             {
-                throw new ArgumentException("JSON parse error: " + e.Message, e);
+                throw new ArgumentException("bad JSON: " + e.Message, e);
             }
             if (!(token is JObject))
             {
-                throw new ArgumentException("JSON must represent an object type.");
+                throw new ArgumentException("bad JSON: the text is no object");
             }
             return (JObject)token;
         }
@@ -220,48 +210,28 @@ namespace UnityEngine
             }
         }
 
+        // A Vector2 of a prefab is an array [x, y]; the game writes none.
         private sealed class VectorConverter : JsonConverter
         {
-            private static readonly string[] XY = { "x", "y" };
-            private static readonly string[] XYZ = { "x", "y", "z" };
-            private static readonly string[] RGBA = { "r", "g", "b", "a" };
-
-            private static string[] Names(Type t)
+            public override bool CanWrite
             {
-                return t == typeof(Vector2) ? XY : t == typeof(Vector3) ? XYZ : RGBA;
+                get { return false; }
             }
 
             public override bool CanConvert(Type objectType)
             {
-                return objectType == typeof(Vector2) || objectType == typeof(Vector3) || objectType == typeof(Color);
+                return objectType == typeof(Vector2);
             }
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
-                JToken token = JToken.Load(reader);
-                object value = objectType == typeof(Color) ? new Color(0f, 0f, 0f, 1f) : Activator.CreateInstance(objectType);
-                string[] names = Names(objectType);
-                for (int i = 0; i < names.Length; i++)
-                {
-                    JArray array = token as JArray;
-                    JToken part = array != null ? (i < array.Count ? array[i] : null) : token[names[i]];
-                    if (part != null && part.Type != JTokenType.Null)
-                    {
-                        objectType.GetField(names[i]).SetValue(value, part.Value<float>());
-                    }
-                }
-                return value;
+                JArray array = (JArray)JToken.Load(reader);
+                return new Vector2(array[0].Value<float>(), array[1].Value<float>());
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
             {
-                writer.WriteStartObject();
-                foreach (string name in Names(value.GetType()))
-                {
-                    writer.WritePropertyName(name);
-                    writer.WriteValue((float)value.GetType().GetField(name).GetValue(value));
-                }
-                writer.WriteEndObject();
+                throw new NotSupportedException();
             }
         }
 

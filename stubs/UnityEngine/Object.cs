@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Object (Unity engine): names, Instantiate, Destroy, lookups and the destroyed-equals-null rule.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,17 +13,7 @@ namespace UnityEngine
         public string name
         {
             get { return this is Component c ? c.gameObject._name : _name; }
-            set { if (this is Component c) c.gameObject._name = value; else _name = value; }
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent);
+            internal set { if (this is Component c) c.gameObject._name = value; else _name = value; }
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -60,7 +49,7 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
+        internal static T[] FindObjectsOfType<T>() where T : Object
         {
             List<T> found = new List<T>();
             foreach (GameObject root in Engine.Roots.ToArray())
@@ -97,11 +86,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return InstanceId;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
         }
 
         private static bool IsNull(Object obj)

@@ -22,7 +22,7 @@ namespace UnityEngine
             JsonSerializer serializer = JsonUtility.CreateSerializer(root, context);
             foreach (KeyValuePair<Component, JObject> fill in fills)
             {
-                Fill(fill.Key, fill.Value, root, serializer, context);
+                Fill(fill.Key, fill.Value, serializer, context);
             }
             return root;
         }
@@ -51,7 +51,7 @@ namespace UnityEngine
                     Debug.LogError(context + ": no component type " + typeName);
                     continue;
                 }
-                Component component = typeof(Transform).IsAssignableFrom(type) ? transform : go.AddComponent(type);
+                Component component = go.AddComponent(type);
                 fills.Add(new KeyValuePair<Component, JObject>(component, (JObject)entry));
             }
             foreach (JToken child in (json["children"] as JArray) ?? new JArray())
@@ -65,10 +65,9 @@ namespace UnityEngine
             return go;
         }
 
-        private static void Fill(Component component, JObject json, GameObject root, JsonSerializer serializer, string context)
+        private static void Fill(Component component, JObject json, JsonSerializer serializer, string context)
         {
             Button button = component as Button;
-            Behaviour behaviour = component as Behaviour;
             foreach (JProperty property in json.Properties())
             {
                 if (property.Name == "type")
@@ -79,13 +78,8 @@ namespace UnityEngine
                 {
                     foreach (JToken call in property.Value)
                     {
-                        button.persistentCalls.Add(ReadCall(call, root, serializer));
+                        button.persistentCalls.Add(ReadCall(call, serializer));
                     }
-                    continue;
-                }
-                if (behaviour != null && property.Name == "enabled")
-                {
-                    behaviour.enabled = (bool)property.Value;
                     continue;
                 }
                 FieldInfo field = JsonUtility.FindField(component.GetType(), property.Name);
@@ -98,32 +92,21 @@ namespace UnityEngine
             }
         }
 
-        private static PersistentCall ReadCall(JToken json, GameObject root, JsonSerializer serializer)
+        private static PersistentCall ReadCall(JToken json, JsonSerializer serializer)
         {
             PersistentCall call = new PersistentCall();
             call.target = (json["target"] ?? "").ToObject<GameObject>(serializer);
             call.method = (string)json["method"];
-            JToken arg = json["arg"];
-            if (arg != null && arg.Type != JTokenType.Null)
-            {
-                call.arg = arg.Type == JTokenType.String ? (string)arg : arg.ToString(Formatting.None);
-                Transform found = arg.Type != JTokenType.String ? null : call.arg == "" ? root.transform : root.transform.Find(call.arg);
-                call.argObject = found == null ? null : found.gameObject;
-            }
             return call;
         }
 
+        // A position or scale [x, y, z], or a size [x, y] (z is kept).
         private static Vector3 ReadVector(JToken json, Vector3 value)
         {
             JArray array = json as JArray;
             if (array != null)
             {
-                value = new Vector3(array.Count > 0 ? (float)array[0] : value.x, array.Count > 1 ? (float)array[1] : value.y,
-                    array.Count > 2 ? (float)array[2] : value.z);
-            }
-            else if (json is JObject)
-            {
-                value = new Vector3((float?)json["x"] ?? value.x, (float?)json["y"] ?? value.y, (float?)json["z"] ?? value.z);
+                value = new Vector3((float)array[0], (float)array[1], array.Count > 2 ? (float)array[2] : value.z);
             }
             return value;
         }

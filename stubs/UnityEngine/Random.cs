@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random (Unity engine): Range with Unity's bounds, value.
+// Stand-in for UnityEngine.Random (Unity engine): Range, with the float maximum included and the int maximum left out.
 namespace UnityEngine
 {
     public static class Random
@@ -6,14 +6,14 @@ namespace UnityEngine
         private const int Steps = 1 << 24;
         private static readonly System.Random Rng = new System.Random();
 
-        public static float value
+        private static float Value
         {
             get { return Rng.Next(0, Steps + 1) / (float)Steps; }
         }
 
         public static float Range(float minInclusive, float maxInclusive)
         {
-            return minInclusive + (maxInclusive - minInclusive) * value;
+            return minInclusive + (maxInclusive - minInclusive) * Value;
         }
 
         public static int Range(int minInclusive, int maxExclusive)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RaycastHit2D (Unity engine): what a 2D ray hit; false when nothing.
+// Stand-in for UnityEngine.RaycastHit2D (Unity engine): what a 2D ray hit; a null collider when nothing.
 namespace UnityEngine
 {
     public struct RaycastHit2D
@@ -18,11 +18,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return hitCollider != null ? hitCollider.transform : null; }
-        }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit.hitCollider != null;
         }
     }
 }

@@ -5,8 +5,7 @@ namespace UnityEngine
     {
         public enum Axis
         {
-            Horizontal,
-            Vertical
+            Horizontal
         }
 
         public Vector2 sizeDelta = new Vector2(100f, 100f);
@@ -23,14 +22,7 @@ namespace UnityEngine
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            if (axis == Axis.Horizontal)
-            {
-                sizeDelta = new Vector2(size, sizeDelta.y);
-            }
-            else
-            {
-                sizeDelta = new Vector2(sizeDelta.x, size);
-            }
+            sizeDelta = new Vector2(size, sizeDelta.y);
         }
     }
 }

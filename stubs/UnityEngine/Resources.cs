@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (Unity engine): loads prefabs, text, sprites and assets from the Resources folder.
+// Stand-in for UnityEngine.Resources (Unity engine): loads prefabs, texts (.json), sprites (.png), sounds (.wav) and assets (.asset, .mat) from the Resources folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,12 +23,12 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path)
+        private static Object Load(string path)
         {
             return Load(path, typeof(Object));
         }
 
-        public static Object Load(string path, Type systemTypeInstance)
+        internal static Object Load(string path, Type systemTypeInstance)
         {
             Type type = systemTypeInstance;
             List<string> files = Candidates(path);
@@ -39,7 +39,7 @@ namespace UnityEngine
             }
             if (type == typeof(TextAsset))
             {
-                return Get(Pick(files, ".json", ".txt"), type);
+                return Get(Pick(files, ".json"), type);
             }
             if (type == typeof(Sprite))
             {
@@ -52,7 +52,7 @@ namespace UnityEngine
                 {
                     return Get(file, kind);
                 }
-                if (type != typeof(Object) && kind != typeof(GameObject) && kind != typeof(TextAsset) && kind != typeof(Sprite))
+                if (type != typeof(Object) && kind == null)
                 {
                     return Get(file, type);
                 }
@@ -91,20 +91,13 @@ namespace UnityEngine
             return operation;
         }
 
-        // The kind of asset a file holds when no type is asked for.
+        // The kind of asset a file holds when no type is asked for (LoadAsync): a prefab or a text; null for the other files.
         private static Type KindOf(string extension)
         {
             switch (extension)
             {
                 case ".prefab": return typeof(GameObject);
-                case ".json":
-                case ".txt": return typeof(TextAsset);
-                case ".png": return typeof(Sprite);
-                case ".mat": return typeof(Material);
-                case ".wav":
-                case ".ogg":
-                case ".mp3": return typeof(AudioClip);
-                case ".asset": return typeof(ScriptableObject);
+                case ".json": return typeof(TextAsset);
                 default: return null;
             }
         }

@@ -1,12 +1,8 @@
-// Stand-in for UnityEngine.SystemLanguage (Unity engine): the device's language, in Unity's order.
+// Stand-in for UnityEngine.SystemLanguage (Unity engine): the device's languages the game tells apart; English for any other.
 namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch,
-        English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic,
-        Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese,
-        Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        English, German, Spanish, Portuguese, Dutch, French, Italian, Russian, Arabic
     }
 }

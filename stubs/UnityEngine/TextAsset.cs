@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.TextAsset (Unity engine): the text of a .json or .txt resource.
+// Stand-in for UnityEngine.TextAsset (Unity engine): the text of a .json resource.
 namespace UnityEngine
 {
     public class TextAsset : Object
     {
         private readonly string content;
 
-        public TextAsset(string text)
+        internal TextAsset(string text)
         {
             content = text;
         }
@@ -13,11 +13,6 @@ namespace UnityEngine
         public string text
         {
             get { return content; }
-        }
-
-        public override string ToString()
-        {
-            return content;
         }
     }
 }

@@ -13,19 +13,9 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return (float)Clock.Elapsed.TotalSeconds; }
-        }
-
-        public static int frameCount
-        {
-            get { return Engine.FrameCount; }
         }
 
         internal static void BeginFrame()

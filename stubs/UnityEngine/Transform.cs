@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Vector3 localEulerAngles;
+        internal Vector3 localEulerAngles;
 
         internal Transform()
         {
@@ -20,10 +20,9 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value); }
         }
 
-        public Transform root
+        internal Transform root
         {
             get { return _parent == null ? this : _parent.root; }
         }
@@ -37,12 +36,6 @@ namespace UnityEngine
         {
             get { return _parent == null ? localPosition : _parent.position + localPosition; }
             set { localPosition = _parent == null ? value : value - _parent.position; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return _parent == null ? localEulerAngles : _parent.eulerAngles + localEulerAngles; }
-            set { localEulerAngles = _parent == null ? value : value - _parent.eulerAngles; }
         }
 
         public Transform GetChild(int index)
@@ -89,7 +82,7 @@ namespace UnityEngine
             SetParent(p, true);
         }
 
-        public void SetParent(Transform p, bool worldPositionStays)
+        internal void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == _parent)
             {

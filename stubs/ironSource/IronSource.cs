@@ -3,7 +3,7 @@ using System;
 
 public class IronSource
 {
-    private const int NoFillCode = 509;
+    private const int NoFillCode = 1;
 
     private static readonly IronSource agent = new IronSource();
 
@@ -42,20 +42,15 @@ public class IronSource
         Console.WriteLine("IronSource.setAdaptersDebug " + enabled);
     }
 
-    public bool isRewardedVideoAvailable()
+    public void showRewardedVideo()
     {
-        return rewardedAvailable;
-    }
-
-    public void showRewardedVideo(string placementName = null)
-    {
-        Console.WriteLine(("IronSource.showRewardedVideo " + placementName).TrimEnd());
+        Console.WriteLine("IronSource.showRewardedVideo");
         if (!rewardedAvailable)
         {
-            IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseRewardedVideoShowFailed(new IronSourceError(NoFillCode, "No ads to show")));
+            IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseRewardedVideoShowFailed(new IronSourceError(NoFillCode, "no ad filled")));
             return;
         }
-        var placement = Environment.GetEnvironmentVariable("IRONSOURCE_NO_REWARD") == "1" ? null : new IronSourcePlacement(placementName ?? "DefaultRewardedVideo", "Virtual Item", 1);
+        var placement = Environment.GetEnvironmentVariable("IRONSOURCE_NO_REWARD") == "1" ? null : new IronSourcePlacement("rewarded", "bonus", 1);
         IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseRewardedVideoShown(placement));
     }
 
@@ -73,7 +68,7 @@ public class IronSource
             if (fill)
                 IronSourceEvents.RaiseInterstitialAdReady();
             else
-                IronSourceEvents.RaiseInterstitialAdLoadFailed(new IronSourceError(NoFillCode, "No ads to show"));
+                IronSourceEvents.RaiseInterstitialAdLoadFailed(new IronSourceError(NoFillCode, "no ad filled"));
         });
     }
 
@@ -82,12 +77,12 @@ public class IronSource
         return interstitialReady;
     }
 
-    public void showInterstitial(string placementName = null)
+    public void showInterstitial()
     {
-        Console.WriteLine(("IronSource.showInterstitial " + placementName).TrimEnd());
+        Console.WriteLine("IronSource.showInterstitial");
         if (!interstitialReady)
         {
-            IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseInterstitialAdShowFailed(new IronSourceError(NoFillCode, "No ads to show")));
+            IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseInterstitialAdShowFailed(new IronSourceError(NoFillCode, "no ad filled")));
             return;
         }
         interstitialReady = false;

@@ -5,14 +5,9 @@ public class IronSourceBannerSize
 
     private readonly string description;
 
-    public IronSourceBannerSize(string description)
+    private IronSourceBannerSize(string description)
     {
         this.description = description;
-    }
-
-    public string Description
-    {
-        get { return description; }
     }
 
     public override string ToString()

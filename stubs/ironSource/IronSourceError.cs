@@ -1,27 +1,17 @@
-// Stand-in for ironSource's IronSourceError (ironSource SDK): an error code and its description.
+// Stand-in for ironSource's IronSourceError (ironSource SDK): an error code and its description, printed by ToString.
 public class IronSourceError
 {
     private readonly int code;
     private readonly string description;
 
-    public IronSourceError(int errorCode, string errorDescription)
+    internal IronSourceError(int errorCode, string errorDescription)
     {
         code = errorCode;
         description = errorDescription;
     }
 
-    public int getCode()
-    {
-        return code;
-    }
-
-    public string getDescription()
-    {
-        return description;
-    }
-
     public override string ToString()
     {
-        return code + " : " + description;
+        return "error " + code + " (" + description + ")";
     }
 }

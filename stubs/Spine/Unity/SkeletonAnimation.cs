@@ -1,4 +1,4 @@
-// Stand-in for Spine.Unity.SkeletonAnimation (Spine for Unity): plays named animations on track 0 and advances them every frame.
+// Stand-in for Spine.Unity.SkeletonAnimation (Spine for Unity): plays a named animation on track 0, once, and advances it every frame.
 using UnityEngine;
 
 namespace Spine.Unity
@@ -6,8 +6,7 @@ namespace Spine.Unity
     public class SkeletonAnimation : SkeletonRenderer
     {
         [SerializeField]
-        protected string _animationName;
-        public bool loop;
+        private string _animationName;
 
         private AnimationState _state;
 
@@ -18,11 +17,6 @@ namespace Spine.Unity
 
         public string AnimationName
         {
-            get
-            {
-                var entry = AnimationState.GetCurrent(0);
-                return entry == null ? null : entry.Animation.Name;
-            }
             set
             {
                 _animationName = value;
@@ -32,7 +26,7 @@ namespace Spine.Unity
                 }
                 else
                 {
-                    AnimationState.SetAnimation(0, value, loop);
+                    AnimationState.SetAnimation(0, value, false);
                 }
             }
         }
@@ -41,7 +35,7 @@ namespace Spine.Unity
         {
             if (!string.IsNullOrEmpty(_animationName) && AnimationState.GetCurrent(0) == null)
             {
-                AnimationState.SetAnimation(0, _animationName, loop);
+                AnimationState.SetAnimation(0, _animationName, false);
             }
         }
 

@@ -5,7 +5,7 @@ namespace UnityEngine.Networking
 {
     public class DownloadHandler
     {
-        public byte[] data { get; internal set; } = new byte[0];
+        internal byte[] data { get; set; } = new byte[0];
 
         public string text
         {

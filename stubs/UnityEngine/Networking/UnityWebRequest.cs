@@ -7,22 +7,21 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false });
 
+        private readonly string url;
+        private readonly string method;
         private byte[] body;
 
-        public string url { get; set; }
-        public string method { get; set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
         public long responseCode { get; private set; }
 
-        public UnityWebRequest(string url, string method)
+        private UnityWebRequest(string url, string method)
         {
             this.url = url;
             this.method = method;
@@ -60,7 +59,7 @@ namespace UnityEngine.Networking
                         code = (long)response.StatusCode;
                         received = await response.Content.ReadAsByteArrayAsync();
                         if (code >= 400)
-                            failure = $"HTTP/1.1 {code} {response.ReasonPhrase}";
+                            failure = "the server answered " + code;
                     }
                 }
                 catch (Exception ex)
@@ -75,15 +74,10 @@ namespace UnityEngine.Networking
                     isNetworkError = networkFailure;
                     isHttpError = !networkFailure && code >= 400;
                     error = failure;
-                    isDone = true;
                     operation.Complete();
                 });
             });
             return operation;
-        }
-
-        public void Dispose()
-        {
         }
 
         private static string MapHost(string address)
@@ -102,13 +96,13 @@ namespace UnityEngine.Networking
         private static string DescribeFailure(Exception ex)
         {
             if (ex is UriFormatException)
-                return "Malformed URL";
+                return "the address is not valid";
             if (ex is TaskCanceledException)
-                return "Request timeout";
+                return "no answer in time";
             var socket = ex.InnerException as SocketException;
             if (socket != null && (socket.SocketErrorCode == SocketError.HostNotFound || socket.SocketErrorCode == SocketError.TryAgain || socket.SocketErrorCode == SocketError.NoData))
-                return "Cannot resolve destination host";
-            return "Cannot connect to destination host";
+                return "the host name is not known";
+            return "no connection to the host";
         }
     }
 }

@@ -30,7 +30,7 @@ namespace UnityEngine.SceneManagement
         {
             if (!Builders.ContainsKey(sceneName))
             {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("SceneManager: the host added no scene " + sceneName);
                 return null;
             }
             _pendingOperation?.Complete();

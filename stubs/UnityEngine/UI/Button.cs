@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Button (Unity UI): onClick runs its listeners, then the calls set up in the prefab.
+// Stand-in for UnityEngine.UI.Button (Unity UI): onClick (pressed by the Player's `click`) runs the calls set up in the prefab.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -7,11 +7,9 @@ namespace UnityEngine.UI
 {
     public class Button : MonoBehaviour
     {
-        public class ButtonClickedEvent : UnityEvent
+        internal class ButtonClickedEvent : UnityEvent
         {
         }
-
-        public bool interactable = true;
 
         [SerializeField]
         internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
@@ -19,7 +17,7 @@ namespace UnityEngine.UI
         [NonSerialized]
         private ButtonClickedEvent clicked;
 
-        public ButtonClickedEvent onClick
+        internal ButtonClickedEvent onClick
         {
             get
             {

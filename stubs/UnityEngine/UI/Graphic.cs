@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine.UI.Graphic (Unity UI): a UI element with a colour (shown by `tree` when not white) and a material.
+using System;
+
 namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
@@ -8,9 +10,13 @@ namespace UnityEngine.UI
 
         internal string Tint()
         {
-            Color32 c = color;
-            string hex = string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
+            string hex = Hex(color.r) + Hex(color.g) + Hex(color.b) + Hex(color.a);
             return hex == "FFFFFFFF" ? "" : " color=" + hex;
+        }
+
+        private static string Hex(float channel)
+        {
+            return ((byte)Math.Round(Mathf.Clamp01(channel) * 255f)).ToString("X2");
         }
     }
 }
