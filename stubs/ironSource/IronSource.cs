@@ -21,6 +21,11 @@ public class IronSource
         get { return Environment.GetEnvironmentVariable("IRONSOURCE_NO_FILL") == "1"; }
     }
 
+    private static bool NoReward
+    {
+        get { return Environment.GetEnvironmentVariable("IRONSOURCE_NO_REWARD") == "1"; }
+    }
+
     public void init(string appKey)
     {
         Console.WriteLine("IronSource.init " + appKey);
@@ -50,7 +55,7 @@ public class IronSource
             IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseRewardedVideoShowFailed(new IronSourceError(NoFillCode, "no ad filled")));
             return;
         }
-        var placement = Environment.GetEnvironmentVariable("IRONSOURCE_NO_REWARD") == "1" ? null : new IronSourcePlacement("rewarded", "bonus", 1);
+        var placement = NoReward ? null : new IronSourcePlacement("rewarded", "bonus", 1);
         IronSourceEvents.Enqueue(() => IronSourceEvents.RaiseRewardedVideoShown(placement));
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -37,16 +36,15 @@ public class EventMuseumTests
 
     private static void Save(GameRun run, double offset, int merges, JObject stage, JObject eventStage = null, JObject played = null)
     {
-        JArray stages = new JArray(new[] { stage, eventStage }.Where(s => s != null));
-        foreach (JToken s in stages)
+        if (eventStage != null)
         {
-            s["LastMutatorIncreaseTimestamp"] = Now + offset;
+            eventStage["LastMutatorIncreaseTimestamp"] = Now + offset;
         }
         run.WriteSave("", new JObject
         {
-            ["LastCoinsTimestamp"] = Now + offset, ["MergeEntityCounter"] = merges, ["TimeOffset"] = offset, ["StageInstances"] = stages,
+            ["MergeEntityCounter"] = merges, ["StageInstances"] = new JArray(new[] { stage, eventStage }.Where(s => s != null)),
             ["EventInstances"] = new JArray(new[] { played }.Where(s => s != null)), ["ActiveEvent"] = eventStage == null ? 0 : 1,
-        });
+        }.ToString(), offset);
     }
 
     [Fact]

@@ -35,15 +35,17 @@ public sealed class GameRun : IDisposable
 
     public static double Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
 
-    // Writes a save on one era-1 default stage with these fish, coins earned up to now, merged with the changes.
-    public JObject WriteSave(string ids, object changes = null)
+    // Writes a save on one era-1 default stage with these fish, coins earned up to now, merged with the changes;
+    // its clock is shifted by the offset.
+    public JObject WriteSave(string ids, string changes = "{}", double offset = 0)
     {
         JObject save = JObject.Parse("{DataVersion:1,PlayerId:'p',PlayerLevel:1,PlayerCoins:100,StatTotalCoins:100,MusicOn:true,"
             + "EventInstances:[],GDPR:2,RewardedVideoCounter:1,UseNewCharacterDefinition:1,Language:'en'}");
-        save["LastCoinsTimestamp"] = Now;
+        save["TimeOffset"] = offset;
+        save["LastCoinsTimestamp"] = Now + offset;
         save["StageInstances"] = JArray.Parse("[{Id:1,Type:0,EggEntityId:1,MutatorBufferSize:5,EntityIds:[" + ids + "]}]");
-        save["StageInstances"][0]["LastMutatorIncreaseTimestamp"] = Now;
-        save.Merge(changes as JObject ?? JObject.Parse((string)changes ?? "{}"), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Merge });
+        save["StageInstances"][0]["LastMutatorIncreaseTimestamp"] = Now + offset;
+        save.Merge(JObject.Parse(changes), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Merge });
         File.WriteAllText(SavePath, save.ToString());
         return save;
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -16,12 +15,7 @@ public class ModelTests
     private static Model InEvent1(double after, int merges, string ids)
     {
         using GameRun run = new GameRun(false);
-        double offset = EventStart(1) + after - Now;
-        run.WriteSave(ids, new JObject
-        {
-            ["TimeOffset"] = offset, ["LastCoinsTimestamp"] = Now + offset, ["MergeEntityCounter"] = merges,
-            ["StageInstances"] = new JArray(new JObject { ["LastMutatorIncreaseTimestamp"] = Now + offset }),
-        });
+        run.WriteSave(ids, "{MergeEntityCounter:" + merges + "}", EventStart(1) + after - Now);
         return run.Host("frames 40");
     }
 

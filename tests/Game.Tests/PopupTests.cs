@@ -1,9 +1,7 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -21,7 +19,7 @@ public class PopupTests
         JObject changes = JObject.Parse(extra);
         changes["PlayerCoins"] = changes["StatTotalCoins"] = coins;
         changes["RateApp"] = changes["RateApp"] ?? -1;
-        run.WriteSave(fish, changes);
+        run.WriteSave(fish, changes.ToString());
     }
 
     // For each `tree` of this object: its name and whether it is inactive.
