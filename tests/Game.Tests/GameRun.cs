@@ -7,7 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
-using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -17,7 +17,7 @@ public sealed class GameRun : IDisposable
 {
     public readonly string SaveDir = Directory.CreateTempSubdirectory("game-save").FullName;
     public readonly string BackendDir = Directory.CreateTempSubdirectory("game-backend").FullName;
-    public readonly int Port = FreePort();
+    public int Port { get; private set; } = FreePort();
     public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
     private Process backend;
 
@@ -98,22 +98,21 @@ public sealed class GameRun : IDisposable
         return Env["UNITY_RESOURCES_PATH"];
     }
 
+    // Starts the backend stand-in and waits until it listens; a port that another run took since FreePort
+    // chose it makes the backend exit, and another port is chosen.
     public void StartBackend(params string[] args)
     {
-        backend = Start("Backend.dll", "--port " + Port + " --data " + BackendDir + " " + string.Join(" ", args), null);
-        for (int i = 0; i < 100; i++)
+        while (true)
         {
-            try
+            TaskCompletionSource<bool> listening = new TaskCompletionSource<bool>();
+            backend = Start("Backend.dll", "--port " + Port + " --data " + BackendDir + " " + string.Join(" ", args), null,
+                line => listening.TrySetResult(line != null && line.StartsWith("Backend listening", StringComparison.Ordinal)));
+            if (listening.Task.Result)
             {
-                using (TcpClient client = new TcpClient("127.0.0.1", Port))
-                {
-                    return;
-                }
+                return;
             }
-            catch (SocketException)
-            {
-                Thread.Sleep(100);
-            }
+            Port = FreePort();
+            Env["UNITY_WEB_HOSTS"] = "sandbox.example=127.0.0.1:" + Port;
         }
     }
 
@@ -209,7 +208,7 @@ public sealed class GameRun : IDisposable
 
     public static double Num(string text) => double.Parse(text, CultureInfo.InvariantCulture);
 
-    private Process Start(string dll, string args, string input)
+    private Process Start(string dll, string args, string input, Action<string> output = null)
     {
         ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, dll) + " " + args)
         {
@@ -230,7 +229,7 @@ public sealed class GameRun : IDisposable
         }
         else
         {
-            process.OutputDataReceived += (s, e) => { };
+            process.OutputDataReceived += (s, e) => output?.Invoke(e.Data);
             process.ErrorDataReceived += (s, e) => { };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
