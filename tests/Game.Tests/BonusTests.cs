@@ -148,7 +148,7 @@ public class BonusTests
         {
             string popup = "MainCanvas/Popups/NewFishPopup";
             string output = run.Play("frames 40", "tap " + Tank + "/EntityFish#0", "wait 1.5", "tree " + popup + "/BottomBar",
-                "click " + popup + "/BottomBar/CloseButtonVideo", "wait 1", Coins, "tree " + popup);
+                "click " + popup + "/BottomBar/CloseButtonVideo", "wait 2", Coins, "tree " + popup);
 
             Assert.Matches("CloseButton: .*\n.*\n +Text: \"200 k\"\n +CloseButtonVideo: .*\n.*\n +Text: \"600 k\"", After(output, "tree " + popup + "/BottomBar"));
             Assert.Contains("IronSource.showInterstitial", After(output, "click " + popup + "/BottomBar/CloseButtonVideo"));
