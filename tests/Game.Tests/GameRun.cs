@@ -99,10 +99,10 @@ public sealed class GameRun : IDisposable
     }
 
     // Starts the backend stand-in and waits until it listens; a port that another run took since FreePort
-    // chose it makes the backend exit, and another port is chosen.
+    // chose it makes the backend exit, and another port is chosen, ten times at most.
     public void StartBackend(params string[] args)
     {
-        while (true)
+        for (int attempt = 0; attempt < 10; attempt++)
         {
             TaskCompletionSource<bool> listening = new TaskCompletionSource<bool>();
             backend = Start("Backend.dll", "--port " + Port + " --data " + BackendDir + " " + string.Join(" ", args), null,
@@ -114,6 +114,7 @@ public sealed class GameRun : IDisposable
             Port = FreePort();
             Env["UNITY_WEB_HOSTS"] = "sandbox.example=127.0.0.1:" + Port;
         }
+        throw new InvalidOperationException("the backend stand-in did not start");
     }
 
     public void StopBackend()
