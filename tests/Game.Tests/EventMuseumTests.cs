@@ -55,7 +55,7 @@ public class EventMuseumTests
         run.SetConfig("tutorial_idle_seconds", 1);
         double offset = InEvent1();
         Save(run, offset, 6, Stage(0, 1, 1, 1, 1));
-        string output = run.Play(Start, "tree " + Pop + "NewEventPopup", "tree " + Top + "EventButton",
+        string output = run.Play(Start, "wait 1", "tree " + Pop + "NewEventPopup", "tree " + Top + "EventButton",
             "click " + Pop + "NewEventPopup/BottomBar/PlayButton", "wait 2.5", "tree Game/TutorialHand",
             "click " + Top + "EventButton", "wait 1", "tree Game/TutorialHand", "tree Game/Stages", "wait 4");
 
@@ -78,7 +78,7 @@ public class EventMuseumTests
         double offset = InEvent1();
         int last = (int)EventKinds.Last()["id"];
         Save(run, offset, 100, Stage(0, 1, 1, 1, 1), Stage(1, 1, (int)EventKinds[0]["id"], last - 1, last - 1), Event1(offset, -60, 3 * 86400, last - 1));
-        string output = run.Play(Start, "click " + Top + "EventButton", "wait 1",
+        string output = run.Play(Start, "wait 1", "click " + Top + "EventButton", "wait 1",
             "tap Game/Stages/StagePrefab#1/EntityContainer/EntityFish#0", "wait 2", "tree " + Pop + "EventFinishedPopup", "wait 6");
         string popup = After(output, "tree " + Pop + "EventFinishedPopup");
         Assert.True(Active(popup, "EventFinishedPopup") && Active(popup, "Completed"), output);
@@ -110,7 +110,7 @@ public class EventMuseumTests
         JObject stage = Stage(1, 1, (int)egg["id"], (int)egg["id"]);
         stage["MutatorValue"] = (int)((double)Kinds(1)[0]["mutator_max_steps_count"] * (double)egg["mutator_max_steps_count_koef"]) - 1;
         Save(run, offset, 100, Stage(0, 1, 1, 1, 1), stage, Event1(offset, -60, 3 * 86400, (int)egg["id"]));
-        string output = run.Play(Start, "click " + Top + "EventButton", "wait 1", "click MainCanvas/MainScreen/BottomBar/MutatorBar", "wait 2",
+        string output = run.Play(Start, "wait 1", "click " + Top + "EventButton", "wait 1", "click MainCanvas/MainScreen/BottomBar/MutatorBar", "wait 2",
             "tree " + Pop + "EventFinishedPopup", "wait 4");
 
         string popup = After(output, "tree " + Pop + "EventFinishedPopup");
