@@ -98,8 +98,8 @@ public sealed class GameRun : IDisposable
         return Env["UNITY_RESOURCES_PATH"];
     }
 
-    // Starts the backend stand-in and waits until it listens; a port that another run took since FreePort
-    // chose it makes the backend exit, and another port is chosen, ten times at most.
+    // Starts the backend stand-in and waits until it listens, ten seconds at most; a port that another run took
+    // since FreePort chose it makes the backend exit, and another port is chosen, ten times at most.
     public void StartBackend(params string[] args)
     {
         for (int attempt = 0; attempt < 10; attempt++)
@@ -107,10 +107,11 @@ public sealed class GameRun : IDisposable
             TaskCompletionSource<bool> listening = new TaskCompletionSource<bool>();
             backend = Start("Backend.dll", "--port " + Port + " --data " + BackendDir + " " + string.Join(" ", args), null,
                 line => listening.TrySetResult(line != null && line.StartsWith("Backend listening", StringComparison.Ordinal)));
-            if (listening.Task.Result)
+            if (listening.Task.Wait(TimeSpan.FromSeconds(10)) && listening.Task.Result)
             {
                 return;
             }
+            StopBackend();
             Port = FreePort();
             Env["UNITY_WEB_HOSTS"] = "sandbox.example=127.0.0.1:" + Port;
         }
