@@ -30,18 +30,26 @@ using UnityEngine;
     private AdMobPlacements PlacementsIOS;
 
     /// <summary>
-    /// Returns the Android placement set on every platform.
+    /// Returns the placement set of the platform the game is built for.
     /// </summary>
+#if UNITY_IOS
+    public AdMobPlacements Placements => PlacementsIOS;
+#else
     public AdMobPlacements Placements => PlacementsAndroid;
+#endif
     public string AppId
     {
         get
         {
-            // In test mode a fixed test app id replaces AndroidAppId.
+            // In test mode a fixed test app id replaces the platform's app id.
             if (TestMode)
                 return "ca-app-pub-3940256099942544~3347511713";
 
+#if UNITY_IOS
+            return IosAppId;
+#else
             return AndroidAppId;
+#endif
         }
     }
 }

@@ -86,5 +86,6 @@ public class ApplogsService : MonoBehaviour
 				print(webRequest.downloadHandler.text);
 			}
 		}
+		webRequest.Dispose();
 	}
 }

@@ -581,6 +581,7 @@ public class ProgressData
 		ProgressStageData stageProgressData = GetStageInstanceData(StageType.DEFAULT);
 		stageProgressData.Id = fromModel._Era;
 		stageProgressData.EggEntityId = Definitions.Character.GetMinId(stageProgressData.Id);
+		stageProgressData.MutatorBufferSize = Definitions.Character.GetByID(stageProgressData.EggEntityId).mutator_max_steps_count;
 		stageProgressData.LastMutatorIncreaseTimestamp = ServerTime.GetTimestamp();
 		stageProgressData.EntityIds = new List<int>();
 		foreach(int entityId in fromModel._EntityIds)

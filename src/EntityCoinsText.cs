@@ -60,6 +60,7 @@ public class EntityCoinsText : MonoBehaviour
         isDisabled = false;
 
         DOTween.To(() => TweenValue, x => TweenValue = 0f, 1f, 3f)
+            .SetTarget(this)
             .OnComplete(HideText);
 
     }

@@ -62,8 +62,10 @@ public class EntityMovement : MonoBehaviour
     {
         RotateCallback = callback;
         transform.DOKill();
+        DOTween.Kill(this);
         transform.DOLocalRotate(new Vector3(0, scale < 0 ? 180f : 0f), 0.2f).SetDelay(1.0f);
         DOTween.To(() => TweenValue, x => TweenValue = 0f, 1f, 2)
+            .SetTarget(this)
             .OnComplete(AnimateRotateFinished);
     }
 

@@ -9,6 +9,7 @@ public class FishMovement : EntityMovement
     public override void InitMovement()
     {
         var gr = transform.Find("Gr").gameObject;
+        gr.transform.DOKill();
         gr.transform.DOLocalMoveY(0.2f, 1.5f)
             .SetLoops(-1, LoopType.Yoyo)
             .SetDelay(UnityEngine.Random.Range(0.1f, 2.0f));

@@ -42,6 +42,7 @@ public class GameController : MonoBehaviour
         BgMuseum = transform.Find("Museum").gameObject;
         FishContainerMuseum = BgMuseum.transform.Find("FishContainer").gameObject;
 
+        MainApp.Model.Actions.OnNewEraStarted -= OnNewEraStarted;
         MainApp.Model.Actions.OnNewEraStarted += OnNewEraStarted;
 
         EntityGenerators = new List<EntityGenerator>();
@@ -124,7 +125,7 @@ public class GameController : MonoBehaviour
             }
             else
             {
-                pos = new Vector3(-4, Random.Range(4f, 2f), 0);
+                pos = new Vector3(4, Random.Range(4f, 2f), 0);
             }
         }
         egg.StartPosition = pos;

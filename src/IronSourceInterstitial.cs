@@ -61,6 +61,9 @@ public class IronSourceInterstitial
     {
         if (_settings.Verbose)
             UnityEngine.Debug.Log("IronSourceInterstitial.InterstitialAdShowFailedEvent");
+
+        Preload();
+        _onClosed();
     }
 
     private void InterstitialAdClickedEvent()

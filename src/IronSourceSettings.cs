@@ -26,20 +26,28 @@ public struct IronSourceSettings
     private IronSourcePlacements PlacementsIOS;
 
     /// <summary>
-    /// Returns the Android placements on every platform.
+    /// Returns the placements of the platform the game is built for.
     /// </summary>
+#if UNITY_IOS
+    public IronSourcePlacements Placements => PlacementsIOS;
+#else
     public IronSourcePlacements Placements => PlacementsAndroid;
+#endif
 
     public string AppKey
     {
         get
         {
-            // In test mode the key is "TEST" instead of a real key; otherwise the Android key is
-            // used.
+            // In test mode the key is "TEST" instead of a real key; otherwise the key of the
+            // platform the game is built for is used.
             if (TestMode)
                 return "TEST";
 
+#if UNITY_IOS
+            return IosAppKey;
+#else
             return AndroidAppKey;
+#endif
         }
     }
 }

@@ -257,6 +257,7 @@ public class MainApp : MonoBehaviour
                 }
             }
             _ipInfo.requestFinished = true;
+            req.Dispose();
         };
     }
 
@@ -351,6 +352,7 @@ public class MainApp : MonoBehaviour
                     _stopUpdate = true;
                 }
             }
+            req.Dispose();
         };
     }
 
@@ -372,8 +374,8 @@ public class MainApp : MonoBehaviour
             return true;
         }
 
-        int myIdentificator = int.Parse(myNums[0]) * 10000*10000 + int.Parse(myNums[1]) * 10000 + int.Parse(myNums[2]);
-        int serverIdentificator = int.Parse(serverNums[0]) * 10000*10000 + int.Parse(serverNums[1]) * 10000 + int.Parse(serverNums[2]);
+        long myIdentificator = long.Parse(myNums[0]) * 10000*10000 + int.Parse(myNums[1]) * 10000 + int.Parse(myNums[2]);
+        long serverIdentificator = long.Parse(serverNums[0]) * 10000*10000 + int.Parse(serverNums[1]) * 10000 + int.Parse(serverNums[2]);
 
         return myIdentificator >= serverIdentificator;
     }

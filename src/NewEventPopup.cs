@@ -25,6 +25,7 @@ public class NewEventPopup : PopupBehaviour {
   }
 
   private void OnEventChanged () {
+    if (MainApp.Model.GameData.ActiveEvent == null) _eventInstance = null;
     if (_eventInstance == null && MainApp.Model.GameData.ActiveEvent != null) {
       _eventInstance = MainApp.Model.GameData.ActiveEvent;
       RequestShow ();

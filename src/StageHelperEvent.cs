@@ -22,6 +22,8 @@ internal class StageHelperEvent : IStageHelper {
     }
 
     public int GetMutatorMaxSteps(int entityId) {
-        return Model._GameData._ActiveEvent.GetEventEntityValue(entityId).MutatorMaxSteps;
+        return Model._GameData._ActiveEvent != null
+            ? Model._GameData._ActiveEvent.GetEventEntityValue(entityId).MutatorMaxSteps
+            : 0;
     }
 }

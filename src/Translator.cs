@@ -33,6 +33,12 @@ public class Translator : MonoBehaviour
         }
     }
     
+	void OnDestroy()
+	{
+		if (_wasInit)
+			MainApp.Model.Actions.OnLanguageChanged -= OnLanguageChanged;
+	}
+
 	private void OnLanguageChanged() // callback event which happens when active locale changes
 	{
 		Translate();

@@ -459,7 +459,7 @@ public class TutorialHelpPopup : PopupBehaviour
             .SetEase(Ease.Linear)
             .OnComplete(() => {
 
-                Destroy(coinPrefab);
+                Destroy(coinPrefab.gameObject);
 
                 MutatorBar.SetValues(MutatorBar.Value + 1, MutatorBar.MaxValue);
                 if (MutatorBar.Value == MutatorBar.MaxValue)

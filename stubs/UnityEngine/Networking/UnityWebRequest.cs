@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false });
 
@@ -78,6 +78,13 @@ namespace UnityEngine.Networking
                 });
             });
             return operation;
+        }
+
+        // Lets go of the request body and the received answer.
+        public void Dispose()
+        {
+            body = null;
+            downloadHandler.data = new byte[0];
         }
 
         private static string MapHost(string address)

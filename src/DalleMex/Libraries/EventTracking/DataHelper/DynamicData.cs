@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -45,7 +46,7 @@ namespace DalleMex.Libraries.EventTracking.DataHelper
         {
             if (value is DateTime)
             {
-                value = TimeZoneInfo.ConvertTimeToUtc((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss+0000");
+                value = TimeZoneInfo.ConvertTimeToUtc((DateTime)value).ToString("yyyy-MM-ddTHH:mm:ss+0000", CultureInfo.InvariantCulture);
             }
 
             data[key] = value;
@@ -70,7 +71,7 @@ namespace DalleMex.Libraries.EventTracking.DataHelper
                         values[key] = complex;
                     }
                 }
-                else if (value.GetType() == typeof(Dictionary<string, object>))
+                else if (value is IDictionary)
                 {
                     values[key] = value;
                 }
@@ -78,9 +79,9 @@ namespace DalleMex.Libraries.EventTracking.DataHelper
                 {
                     object[] serialized = new object[((ICollection)value).Count];
                     int index = 0;
-                    foreach (IDynamicDataSerializable item in (ICollection)value)
+                    foreach (object item in (ICollection)value)
                     {
-                        serialized[index] = item.Serialize();
+                        serialized[index] = item is IDynamicDataSerializable ? ((IDynamicDataSerializable)item).Serialize() : item;
                         index++;
                     }
 
