@@ -143,7 +143,7 @@ public class BottomBar : MonoBehaviour
 
         ExternalServices.Facebook.LogEvent("GENERATOR_STEP");
 
-        var resultSuccess = MainApp.Model.Commands.EggIT10(MainApp.ViewModel.ActiveStage.Type);
+        var resultSuccess = MainApp.Model.Commands.Egg(MainApp.ViewModel.ActiveStage.Type);
         if (resultSuccess && _buttonState == ButtonState.Normal)
         {
             _clickPause = Definitions.Config.GeneratorGeneratesEach;

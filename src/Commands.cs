@@ -7,7 +7,7 @@ public interface ICommands
 {
     void Audio(bool value);
     void Language(string value);
-    bool EggIT10(StageType stageType);
+    bool Egg(StageType stageType);
     void Mutator(StageType stageType);
     /// <summary>
     /// Both tap commands return an EntityTapCommandResult, so the caller can react to the outcome

@@ -22,7 +22,7 @@ internal class Commands : ICommands
 		Model._Actions.DispatchLanguageChanged();
 	}
 
-    public bool EggIT10(StageType stageType)
+    public bool Egg(StageType stageType)
 	{
 		bool isNeedToRefreshCoins = false;
 		StageData stageData = Model._GameData._GetStage(stageType);

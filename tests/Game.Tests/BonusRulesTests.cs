@@ -46,7 +46,7 @@ public class BonusRulesTests
         m.Commands.BonusDoubleIncome(true);
         m.Commands.BonusSpecial(StageType.DEFAULT, 3, true);
         Assert.Equal(new[] { EntityType.SPECIAL }, Hatch(m, all));
-        m.Commands.EggIT10(StageType.DEFAULT);
+        m.Commands.Egg(StageType.DEFAULT);
         Assert.True(m._GameData.IsBonusBoostActive);
         Assert.Equal(new[] { EntityType.SPECIAL }, Hatch(m, all));
         Assert.Equal(4, m._GameData.ProgressData.BonusEntityPerDayCurrentCount);
@@ -77,17 +77,17 @@ public class BonusRulesTests
 
         commands.BonusBoost(true);
         Assert.False(m._GameData.CanGenerateBoostWithoutRewardedVideo);
-        Assert.True(commands.EggIT10(StageType.DEFAULT));
+        Assert.True(commands.Egg(StageType.DEFAULT));
         Assert.Equal(2, ids.Count);
-        commands.EggIT10(StageType.DEFAULT);
+        commands.Egg(StageType.DEFAULT);
         Assert.Equal(2 + Definitions.Config.EvolutionBoostFish, ids.Count);
-        Assert.False(commands.EggIT10(StageType.DEFAULT));
+        Assert.False(commands.Egg(StageType.DEFAULT));
         Tick(m, Definitions.Config.EvolutionBoostGeneratesEach);
-        commands.EggIT10(StageType.DEFAULT);
+        commands.Egg(StageType.DEFAULT);
         Assert.Equal(2 + 2 * Definitions.Config.EvolutionBoostFish, ids.Count);
         Tick(m, Definitions.Config.EvolutionBoostDuration);
         Assert.False(m._GameData.IsBonusBoostActive);
-        commands.EggIT10(StageType.DEFAULT);
+        commands.Egg(StageType.DEFAULT);
         Assert.Equal(3 + 2 * Definitions.Config.EvolutionBoostFish, ids.Count);
     }
 

@@ -87,7 +87,7 @@ public class ModelTests
         }
         Assert.Equal(stage.StageHelper.GetMutatorMaxSteps(stage.EggEntityId), stage.MutatorBufferSize);
 
-        Assert.True(m.Commands.EggIT10(StageType.EVENT));
+        Assert.True(m.Commands.Egg(StageType.EVENT));
         Assert.Equal(3, stage.EntityIds.Count());
         int first = stage.EggEntityId;
         Assert.Equal(EntityTapCommandResult.Merge, m.Commands.EntityTapMerge(EntityInstance.Create(StageType.EVENT, 1, first)));
