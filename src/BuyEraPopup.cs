@@ -11,10 +11,10 @@ public class BuyEraPopup : PopupBehaviour
         var stage = Model.GameData.GetStage(StageType.DEFAULT);
         var stageDesc = Definitions.Stages.GetByID(stage.Id + 1);
         transform.Find("TopBar/TextBig").GetComponent<TextMeshProUGUI>().text = stageDesc.name;
-        var stageIcon1 = transform.Find("Unlocked/Middle/EraIcon").GetComponent<Image>();
+        var stageIcon = transform.Find("Unlocked/Middle/EraIcon").GetComponent<Image>();
         var spr = MainApp.GetSprite(StageType.DEFAULT, stage.Id, "new_stage_icon");
         transform.Find("Locked/Middle/EraIcon").GetComponent<Image>().sprite = spr;
-        stageIcon1.sprite = spr;
+        stageIcon.sprite = spr;
 
         // set status fish
         transform.Find("Status/Entities/Icon").GetComponent<Image>().sprite = MainApp.GetSprite(StageType.DEFAULT, stageDesc.id, Definitions.Character.GetByID(Definitions.Character.GetMinId(stageDesc.id)).graphics);

@@ -37,10 +37,9 @@ public class BuyEraPopupIt11 : PopupBehaviour
 
         StageNameText.text = stageDesc.name;
 
-        var stageIcon1 = EraBackgroundLocked;
         var spr = MainApp.GetSprite(StageType.DEFAULT, stage.Id, "new_stage_icon");
         EraBackgroundUnLocked.sprite = spr;
-        stageIcon1.sprite = spr;
+        EraBackgroundLocked.sprite = spr;
 
         // set status bonus
 

@@ -373,10 +373,8 @@ public class DefinitionLocalizations {
                 translatedText.text = translatedText.text.ToUpper();
 
             if (find != null && replace != 0) {
-                var text = translatedText.text;
-                var find_ = find;
                 var translate = Translate(replace, translatedText.lang);
-                translatedText.text = text.Replace(find_, translate.text);
+                translatedText.text = translatedText.text.Replace(find, translate.text);
             }
 
             translatedText.success = true;

@@ -7,9 +7,7 @@ public class DeviceAdIDObtainedDWHEvent : BaseDWHEvent
     public DeviceAdIDObtainedDWHEvent(string deviceAdId, bool disabled) : base("device_ad_id_obtained")
     {
         SetDataField("device_ad_id", deviceAdId);
-        var idType = string.Empty;
-        idType = "AAID";
-        SetDataField("id_type", idType);
+        SetDataField("id_type", "AAID");
         SetDataField("disabled", disabled);
     }
 }

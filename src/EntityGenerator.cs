@@ -179,9 +179,9 @@ public class EntityGenerator : MonoBehaviour
 
     public void Clear()
     {
-        foreach (var entityBehaviour in EntityContainer.transform)
+        foreach (Transform child in EntityContainer.transform)
         {
-            Destroy(((Transform)entityBehaviour).gameObject);
+            Destroy(child.gameObject);
         }
     }
 

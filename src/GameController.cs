@@ -150,7 +150,7 @@ public class GameController : MonoBehaviour
             FishContainerMuseum.transform
         );
         entity.GetComponent<EntityMovement>().SetPositionRandom();
-        entity.GetComponentInChildren<ColliderController>().AddBehaviour<MuseumEntityBehaviour>(entity.GetComponent<Entity>());
+        entity.GetComponentInChildren<ColliderController>().AddBehaviour<MuseumEntityBehaviour>(entity);
         return entity.gameObject;
     }
 

@@ -58,9 +58,9 @@ public class IronSourceProvider : IAdsServiceProvider
     {
         // Adds a child object carrying the IronSourceEvents component under the caller's
         // GameObject, so it lives and is destroyed together with that host.
-        var gameObjectReally = new GameObject();
-        var ironSourceEvents = gameObjectReally.AddComponent<IronSourceEvents>();
-        gameObjectReally.transform.SetParent(gameObject.transform);
+        var eventsObject = new GameObject();
+        eventsObject.AddComponent<IronSourceEvents>();
+        eventsObject.transform.SetParent(gameObject.transform);
     }
 
     public void Update()

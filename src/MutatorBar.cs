@@ -12,9 +12,9 @@ public class MutatorBar : MonoBehaviour
         MainApp.Model.Actions.OnNewEraStarted += OnNewEraStarted;
         MainApp.ViewModel.OnActiveStageChanged += OnActiveStageChanged;
         Refresh(true);
-        foreach (var child in transform.Find("NotEnoughCoinsHolder"))
+        foreach (Transform child in transform.Find("NotEnoughCoinsHolder"))
         {
-            Destroy(((Transform)child).gameObject);
+            Destroy(child.gameObject);
         }
     }
 
