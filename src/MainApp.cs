@@ -270,9 +270,9 @@ public class MainApp : MonoBehaviour
 
         ProgressData data;
         string saveDir = Application.persistentDataPath + "/";
-        if (File.Exists(saveDir + "save_v2.dat"))
+        if (File.Exists(saveDir + ProgressData.ID))
         {
-            data = JsonUtility.FromJson<ProgressData>(File.ReadAllText(saveDir + "save_v2.dat"));
+            data = JsonUtility.FromJson<ProgressData>(File.ReadAllText(saveDir + ProgressData.ID));
 
             if (data.UseNewCharacterDefinition == 0)
             {
@@ -299,11 +299,11 @@ public class MainApp : MonoBehaviour
             ServerTime.TimeOffset = 0;
 
             data.SetInitialData(); // Has to be after time offset
-            if (File.Exists(saveDir + "save.dat"))
+            if (File.Exists(saveDir + ProgressData_v1.ID))
             {
-                data.Migrate(JsonUtility.FromJson<ProgressData_v1>(File.ReadAllText(saveDir + "save.dat")));
-                File.Copy(saveDir + "save.dat", saveDir + "save.dat.old");
-                File.Delete(saveDir + "save.dat");
+                data.Migrate(JsonUtility.FromJson<ProgressData_v1>(File.ReadAllText(saveDir + ProgressData_v1.ID)));
+                File.Copy(saveDir + ProgressData_v1.ID, saveDir + ProgressData_v1.ID + ".old");
+                File.Delete(saveDir + ProgressData_v1.ID);
             }
         }
 
@@ -395,7 +395,7 @@ public class MainApp : MonoBehaviour
     {
         try
         {
-            File.WriteAllText(Application.persistentDataPath + "/save_v2.dat", Model.Serialize());
+            File.WriteAllText(Application.persistentDataPath + "/" + ProgressData.ID, Model.Serialize());
         }
         catch (Exception e)
         {
