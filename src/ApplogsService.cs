@@ -34,22 +34,22 @@ public class ApplogsService : MonoBehaviour
 
 	void HandleLog(string logString, string stackTrace, LogType type)
 	{
-		var codeMask = false;
+		var shouldUpload = false;
 		var code = "info";
 		// Errors, exceptions and asserts map to code error, and warnings map to warning; plain Log
 		// messages are never uploaded.
 		if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert)
 		{
 			code = "error";
-			codeMask = true;
+			shouldUpload = true;
 		}
 		else if (type == LogType.Warning)
 		{
 			code = "warning";
-			codeMask = true;
+			shouldUpload = true;
 		}
 
-		if (codeMask)
+		if (shouldUpload)
 		{
 			var data = new System.Collections.Generic.Dictionary<string, object>
 			{

@@ -131,7 +131,7 @@ public class GameController : MonoBehaviour
         egg.StartPosition = pos;
     }
 
-    private Entity InstantinateEntityFromPrefabs(EntityInstance entityInstance, Transform parent)
+    private Entity InstantiateEntityFromPrefabs(EntityInstance entityInstance, Transform parent)
     {
         Entity entity = Instantiate(
             Resources.Load<Entity>(
@@ -145,7 +145,7 @@ public class GameController : MonoBehaviour
 
     public GameObject CreateMuseumEntity(int entityId, StageType stageType, int stageId)
     {
-        Entity entity = InstantinateEntityFromPrefabs(
+        Entity entity = InstantiateEntityFromPrefabs(
             EntityInstance.Create(stageType, stageId, entityId),
             FishContainerMuseum.transform
         );
@@ -199,7 +199,7 @@ public class GameController : MonoBehaviour
             {
                 entityInstance.Id = eggEntityId;
             }
-            Entity entity = InstantinateEntityFromPrefabs(entityInstance, parent);
+            Entity entity = InstantiateEntityFromPrefabs(entityInstance, parent);
             entity.GetComponent<EntityMovement>().InitMovement();
             entity.GetComponentInChildren<ColliderController>().AddBehaviour<StandardEntityBehaviour>(entity);
             RefreshMouseEnabledOnCharacters();

@@ -74,7 +74,7 @@ public class IronSourceProvider : IAdsServiceProvider
             UnityEngine.Debug.Log($"IronSourceService.{nameof(OnRewardedOK)}");
         }
         
-        DWHEevent("finished");
+        DWHEvent("finished");
 
         // Both stored callbacks are dropped after either outcome, releasing the caller's delegates
         // until the next ShowRewarded.
@@ -90,7 +90,7 @@ public class IronSourceProvider : IAdsServiceProvider
             UnityEngine.Debug.Log($"IronSourceService.{nameof(OnRewardedFailed)}");
         }
         
-        DWHEevent("failed");
+        DWHEvent("failed");
 
         _rewardedFailed.Invoke();
         _rewardedOk = null;
@@ -120,7 +120,7 @@ public class IronSourceProvider : IAdsServiceProvider
         // Start time for the elapsed value of later events: a request at timestamp 1000 followed
         // by finished at 1030 reports time 30, in ServerTime.GetTimestamp units.
         _dwhTime = ServerTime.GetTimestamp();
-        DWHEevent("request");
+        DWHEvent("request");
         // The request event is sent before this call, even when the helper refuses the show and
         // false is returned.
         return _rewarded.Show();
@@ -135,7 +135,7 @@ public class IronSourceProvider : IAdsServiceProvider
         _interstitialClosed = onClosed;
         _dwhName = name;
         _dwhTime = ServerTime.GetTimestamp();
-        DWHEevent("request");
+        DWHEvent("request");
         return _interstitial.Show();
     }
 
@@ -146,7 +146,7 @@ public class IronSourceProvider : IAdsServiceProvider
             UnityEngine.Debug.Log($"IronSourceService.{nameof(OnInterstitialClosed)}");
         }
         
-        DWHEevent("finished");
+        DWHEvent("finished");
 
         // The callback runs only if a ShowInterstitial callback is pending, and is then cleared so
         // it runs at most once per show.
@@ -195,7 +195,7 @@ public class IronSourceProvider : IAdsServiceProvider
         IronSource.Agent.onApplicationPause(isPaused);
     }
 
-    private void DWHEevent(string action, string errorMsg = null)
+    private void DWHEvent(string action, string errorMsg = null)
     {
         var eventTime = ServerTime.GetTimestamp();
         // Elapsed time is now minus the last request time; rewarded is always sent as false, and

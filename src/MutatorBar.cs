@@ -42,9 +42,9 @@ public class MutatorBar : MonoBehaviour
     public void OnClick()
     {
         // minimal effect
-        var transform = this.transform.Find("Bg");
-        transform.localPosition = Vector3.zero;
-        transform.DOLocalMoveY(-10f, 0.05f).SetLoops(2, LoopType.Yoyo);
+        var bg = transform.Find("Bg");
+        bg.localPosition = Vector3.zero;
+        bg.DOLocalMoveY(-10f, 0.05f).SetLoops(2, LoopType.Yoyo);
 
         var es = MainApp.ViewModel.ActiveStage;
         double p = es.MutatorStepPrice;
@@ -65,7 +65,7 @@ public class MutatorBar : MonoBehaviour
         else
         {
             // can't purchase (marked as red and "not enough coins" appears)
-            TintTween.Create(transform.GetComponent<Image>(), Color.red, 0.2f, 2);
+            TintTween.Create(bg.GetComponent<Image>(), Color.red, 0.2f, 2);
             TintTween.Create(MainApp.UI.transform.Find("MainScreen/TopBar/Coins").GetComponent<Image>(), Color.red, 0.2f, 2);
             var notEnoughCoins = Instantiate(Resources.Load<MutatorNotEnoughCoins>("Prefabs/MutatorNotEnoughCoins"), this.transform.Find("NotEnoughCoinsHolder"));
             notEnoughCoins.CoinsValue = p;

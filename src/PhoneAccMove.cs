@@ -5,7 +5,7 @@ public class PhoneAccMove : MonoBehaviour
 	public float Speed;
 	public Vector2 ClampX;
 	public Vector2 ClampY;
-	private Vector3 Temp = Vector3.zero;
+	private Vector3 CurrentAcc = Vector3.zero;
 	private Vector3 PrevAcc = Vector3.zero;
 	
 	private void Start() 
@@ -14,9 +14,9 @@ public class PhoneAccMove : MonoBehaviour
 		
 	private void Update() 
 	{
-		Temp = 0.1f * Input.acceleration + 0.9f * Temp;
-		var delta = Temp - PrevAcc;
-		PrevAcc = Temp;
+		CurrentAcc = 0.1f * Input.acceleration + 0.9f * CurrentAcc;
+		var delta = CurrentAcc - PrevAcc;
+		PrevAcc = CurrentAcc;
 		Vector3 pos = transform.position;
 		pos.x = Mathf.Clamp(pos.x + delta.x * Speed, ClampX.x, ClampX.y);
 		pos.y = Mathf.Clamp(pos.y + delta.y * Speed, ClampY.x, ClampY.y);

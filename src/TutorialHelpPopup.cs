@@ -453,13 +453,13 @@ public class TutorialHelpPopup : PopupBehaviour
             return;
         }
         
-        Image coinPrefab = Instantiate(Resources.Load<Image>("Prefabs/Coin"), CoinsHolder);
-        coinPrefab.transform.position = data.RectTransform.position;
-        coinPrefab.transform.DOMove(Mutator.position, 0.3f)
+        Image coin = Instantiate(Resources.Load<Image>("Prefabs/Coin"), CoinsHolder);
+        coin.transform.position = data.RectTransform.position;
+        coin.transform.DOMove(Mutator.position, 0.3f)
             .SetEase(Ease.Linear)
             .OnComplete(() => {
 
-                Destroy(coinPrefab.gameObject);
+                Destroy(coin.gameObject);
 
                 MutatorBar.SetValues(MutatorBar.Value + 1, MutatorBar.MaxValue);
                 if (MutatorBar.Value == MutatorBar.MaxValue)
