@@ -53,7 +53,7 @@ public class MutatorBar : MonoBehaviour
         if (p <= MainApp.Model.GameData.PlayerCoins)
         {
             ExternalServices.Facebook.LogEvent("MUTATOR_STEP", 1);
-            MainApp.UI.AnimateCoins(MainApp.UI.MainScreen.transform.Find("TopBar/Coins/Image").position, this.transform.position, 1, 0, 0, 1);
+            MainApp.UI.AnimateCoins(MainApp.UI.MainScreen.transform.Find("TopBar/Coins/Image").position, transform.position, 1, 0, 0, 1);
             MainApp.Model.Commands.Mutator(MainApp.ViewModel.ActiveStage.Type);
             MainApp.ViewModel.ForceCoinsRefresh();
             Refresh();
@@ -67,7 +67,7 @@ public class MutatorBar : MonoBehaviour
             // can't purchase (marked as red and "not enough coins" appears)
             TintTween.Create(bg.GetComponent<Image>(), Color.red, 0.2f, 2);
             TintTween.Create(MainApp.UI.transform.Find("MainScreen/TopBar/Coins").GetComponent<Image>(), Color.red, 0.2f, 2);
-            var notEnoughCoins = Instantiate(Resources.Load<MutatorNotEnoughCoins>("Prefabs/MutatorNotEnoughCoins"), this.transform.Find("NotEnoughCoinsHolder"));
+            var notEnoughCoins = Instantiate(Resources.Load<MutatorNotEnoughCoins>("Prefabs/MutatorNotEnoughCoins"), transform.Find("NotEnoughCoinsHolder"));
             notEnoughCoins.CoinsValue = p;
             notEnoughCoins.transform.localPosition = Vector3.zero;
         }
